@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+
+namespace SuperCell
+{
+    public partial class FormInspMeth : Form
+    {
+        public FormInspMeth()
+        {
+            InitializeComponent();
+        }
+
+        private void BtOK_Click(object sender, EventArgs e)
+        {
+            // OK replaces the map file with the whole dataset, including the grid edits.
+            inspectionMethodDataSet.WriteXml(MainForm.InspectionMethodMapFile);
+            Close();
+        }
+
+        private void BtCancel_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        private void FormInspMeth_Load(object sender, EventArgs e)
+        {
+            // Starts from an empty table, so a missing map file gives an empty grid for a new map.
+            inspectionMethodDataSet.Clear();
+            if (File.Exists(MainForm.InspectionMethodMapFile))
+            {
+                inspectionMethodDataSet.ReadXml(MainForm.InspectionMethodMapFile);
+            }
+        }
+    }
+}
