@@ -1,5 +1,4 @@
 using Agilent.MassSpectrometry.DataAnalysis.Quantitative;
-using FormsApp;
 using System;
 using System.Collections;
 using System.Collections.Generic;
