@@ -276,7 +276,7 @@ namespace SuperCell
             }
 
             // Refresh batch numbers
-            DataView view = Files.AsDataView();
+            DataView view = new DataView(Files);
             view.Sort = "FilePath,SampleNumber,Separation,CompoundSet,DilutionGroup,FileName";
             int batchCounter = 0;
             string lastKey = "";
