@@ -3,14 +3,17 @@
 using System.Collections;
 using System.Data;
 using System.IO;
+using Agilent.MassSpectrometry.DataAnalysis.Quantitative.UIScriptIF;
 
 namespace Agilent.MassSpectrometry.DataAnalysis.Quantitative
 {
-    public class BatchDataSet : QuantitationDataSet
+    public class BatchDataSet : QuantitationDataSet, IBatchDataSet
     {
         public BatchDataSet(AppCommandContext context)
         {
         }
+
+        IDataTable IBatchDataSet.TargetCompoundTable => (TargetCompoundDataTable)Tables["TargetCompound"];
 
         public void OpenBatchTable(string batchFolder, string batchFileName, bool readOnly)
         {

@@ -3,6 +3,7 @@
 using System;
 using System.Data;
 using System.Runtime.Serialization;
+using Agilent.MassSpectrometry.DataAnalysis.Quantitative.UIScriptIF;
 
 namespace Agilent.MassSpectrometry.DataAnalysis.Quantitative
 {
@@ -84,16 +85,17 @@ namespace Agilent.MassSpectrometry.DataAnalysis.Quantitative
         }
 
         [Serializable]
-        public class TargetCompoundDataTable : DataTable
+        public class TargetCompoundDataTable : DataTable, IDataTable
         {
             public TargetCompoundDataTable() : base("TargetCompound") { }
             protected TargetCompoundDataTable(SerializationInfo info, StreamingContext context) : base(info, context) { }
             protected override DataTable CreateInstance() => new TargetCompoundDataTable();
             protected override Type GetRowType() => typeof(TargetCompoundRow);
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) => new TargetCompoundRow(builder);
+            IDataRow[] IDataTable.Select(string filter) => Array.ConvertAll(Select(filter), row => (IDataRow)row);
         }
 
-        public class TargetCompoundRow : DataRow
+        public class TargetCompoundRow : DataRow, IDataRow
         {
             internal TargetCompoundRow(DataRowBuilder builder) : base(builder) { }
             public short BatchID => (short)this["BatchID"];

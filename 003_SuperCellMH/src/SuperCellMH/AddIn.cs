@@ -155,7 +155,7 @@ namespace SuperCellMH
                 var size = Screen.PrimaryScreen.WorkingArea.Size;
                 // Default layout is the lower half of the primary working area. For an area of
                 // 1920x1040 at (0,0), that is location (0,520) and size 1920x520.
-                Properties.Settings.Default.MainQuantLocation = new Point(pt.X, size.Height / 2);
+                Properties.Settings.Default.MainQuantLocation = new Point(pt.X, pt.Y + size.Height / 2);
                 Properties.Settings.Default.MainQuantSize = new Size(size.Width, size.Height / 2);
             }
             IuiState.MainFrame.Location = Properties.Settings.Default.MainQuantLocation;
