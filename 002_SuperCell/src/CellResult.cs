@@ -91,6 +91,7 @@ namespace SuperCell
                                                SuperDataSet.SuperSelection.GetSampleNumber(), (string)SuperCompoundRow["ResultCode"], value));
 					SuperDataSet.superDataSet.UpdateResultAttribTable(SuperDataSet.SuperSelection.GetSampleNumber(), (string)SuperCompoundRow["ResultCode"], "OverruleConcentration", value);
 					SuperCompoundRow["OverruleConcentration"] = value;
+					CalculateResult();
 				}
         	}
        	}
@@ -124,11 +125,11 @@ namespace SuperCell
             if (rows.Length > 0)
             {
                 Value = rows[0].IsNull("Comment") ? "" : (String)rows[0]["Comment"];
-                OverruleConcentration = rows[0].IsNull("OverruleConcentration") ? -1 : (double)rows[0]["OverruleConcentration"];
+                SuperCompoundRow["OverruleConcentration"] = rows[0]["OverruleConcentration"];
             } else
             {
                 Value = "";
-                OverruleConcentration = -1;
+                SuperCompoundRow["OverruleConcentration"] = DBNull.Value;
             }
         }
 
