@@ -32,7 +32,14 @@ namespace SuperCell
 			this.components = new System.ComponentModel.Container();
 			System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle1 = new System.Windows.Forms.DataGridViewCellStyle();
 			this.menuStrip = new System.Windows.Forms.MenuStrip();
+			this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.newToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.openToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.addBatchesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.saveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.saveAsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.reviewToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.cbSample = new System.Windows.Forms.ToolStripComboBox();
 			this.statusStrip = new System.Windows.Forms.StatusStrip();
 			this.sslModified = new System.Windows.Forms.ToolStripStatusLabel();
 			this.pnGrid = new System.Windows.Forms.Panel();
@@ -43,7 +50,20 @@ namespace SuperCell
 			this.MenuStripIstd = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.MenuStripCompound = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.MenuStripResult = new System.Windows.Forms.ContextMenuStrip(this.components);
+			this.acceptToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.rejectToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.defaultToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.acceptExclusivelyToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.rejectAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.excludeFromSumToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.includeInSumToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.commentToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.overruleToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.removeOverruleToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.menuStrip.SuspendLayout();
+			this.MenuStripPeak.SuspendLayout();
+			this.MenuStripCompound.SuspendLayout();
+			this.MenuStripResult.SuspendLayout();
 			this.statusStrip.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.dgvQuickBar)).BeginInit();
 			this.SuspendLayout();
@@ -51,17 +71,71 @@ namespace SuperCell
 			// menuStrip
 			// 
 			this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-			this.reviewToolStripMenuItem});
+			this.fileToolStripMenuItem,
+			this.reviewToolStripMenuItem,
+			this.cbSample});
 			this.menuStrip.Location = new System.Drawing.Point(0, 0);
 			this.menuStrip.Name = "menuStrip";
 			this.menuStrip.Size = new System.Drawing.Size(1008, 24);
 			this.menuStrip.TabIndex = 0;
+			// 
+			// fileToolStripMenuItem
+			// 
+			this.fileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.newToolStripMenuItem,
+			this.openToolStripMenuItem,
+			this.addBatchesToolStripMenuItem,
+			this.saveToolStripMenuItem,
+			this.saveAsToolStripMenuItem});
+			this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
+			this.fileToolStripMenuItem.Text = "&File";
+			// 
+			// newToolStripMenuItem
+			// 
+			this.newToolStripMenuItem.Name = "newToolStripMenuItem";
+			this.newToolStripMenuItem.Text = "&New...";
+			this.newToolStripMenuItem.Click += new System.EventHandler(this.newToolStripMenuItem_Click);
+			// 
+			// openToolStripMenuItem
+			// 
+			this.openToolStripMenuItem.Name = "openToolStripMenuItem";
+			this.openToolStripMenuItem.Text = "&Open...";
+			this.openToolStripMenuItem.Click += new System.EventHandler(this.openToolStripMenuItem_Click);
+			// 
+			// addBatchesToolStripMenuItem
+			// 
+			this.addBatchesToolStripMenuItem.Enabled = false;
+			this.addBatchesToolStripMenuItem.Name = "addBatchesToolStripMenuItem";
+			this.addBatchesToolStripMenuItem.Text = "&Add batches...";
+			this.addBatchesToolStripMenuItem.Click += new System.EventHandler(this.addBatchesToolStripMenuItem_Click);
+			// 
+			// saveToolStripMenuItem
+			// 
+			this.saveToolStripMenuItem.Enabled = false;
+			this.saveToolStripMenuItem.Name = "saveToolStripMenuItem";
+			this.saveToolStripMenuItem.Text = "&Save";
+			this.saveToolStripMenuItem.Click += new System.EventHandler(this.saveToolStripMenuItem_Click);
+			// 
+			// saveAsToolStripMenuItem
+			// 
+			this.saveAsToolStripMenuItem.Enabled = false;
+			this.saveAsToolStripMenuItem.Name = "saveAsToolStripMenuItem";
+			this.saveAsToolStripMenuItem.Text = "Save &as...";
+			this.saveAsToolStripMenuItem.Click += new System.EventHandler(this.saveAsToolStripMenuItem_Click);
 			// 
 			// reviewToolStripMenuItem
 			// 
 			this.reviewToolStripMenuItem.Name = "reviewToolStripMenuItem";
 			this.reviewToolStripMenuItem.Size = new System.Drawing.Size(56, 20);
 			this.reviewToolStripMenuItem.Text = "Review";
+			// 
+			// cbSample
+			// 
+			this.cbSample.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this.cbSample.Name = "cbSample";
+			this.cbSample.Size = new System.Drawing.Size(150, 23);
+			this.cbSample.ToolTipText = "Sample";
+			this.cbSample.SelectedIndexChanged += new System.EventHandler(this.cbSample_SelectedIndexChanged);
 			// 
 			// statusStrip
 			// 
@@ -104,6 +178,7 @@ namespace SuperCell
 			this.dgvQuickBar.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
 			this.dgvQuickBar.Size = new System.Drawing.Size(220, 683);
 			this.dgvQuickBar.TabIndex = 2;
+			this.dgvQuickBar.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvQuickBar_CellClick);
 			// 
 			// QuickBarCompound
 			// 
@@ -124,8 +199,44 @@ namespace SuperCell
 			// 
 			// MenuStripPeak
 			// 
+			this.MenuStripPeak.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.acceptToolStripMenuItem,
+			this.rejectToolStripMenuItem,
+			this.defaultToolStripMenuItem,
+			this.acceptExclusivelyToolStripMenuItem,
+			this.rejectAllToolStripMenuItem});
 			this.MenuStripPeak.Name = "MenuStripPeak";
 			this.MenuStripPeak.Size = new System.Drawing.Size(61, 4);
+			// 
+			// acceptToolStripMenuItem
+			// 
+			this.acceptToolStripMenuItem.Name = "acceptToolStripMenuItem";
+			this.acceptToolStripMenuItem.Text = "Accept";
+			this.acceptToolStripMenuItem.Click += new System.EventHandler(this.acceptToolStripMenuItem_Click);
+			// 
+			// rejectToolStripMenuItem
+			// 
+			this.rejectToolStripMenuItem.Name = "rejectToolStripMenuItem";
+			this.rejectToolStripMenuItem.Text = "Reject";
+			this.rejectToolStripMenuItem.Click += new System.EventHandler(this.rejectToolStripMenuItem_Click);
+			// 
+			// defaultToolStripMenuItem
+			// 
+			this.defaultToolStripMenuItem.Name = "defaultToolStripMenuItem";
+			this.defaultToolStripMenuItem.Text = "Default";
+			this.defaultToolStripMenuItem.Click += new System.EventHandler(this.defaultToolStripMenuItem_Click);
+			// 
+			// acceptExclusivelyToolStripMenuItem
+			// 
+			this.acceptExclusivelyToolStripMenuItem.Name = "acceptExclusivelyToolStripMenuItem";
+			this.acceptExclusivelyToolStripMenuItem.Text = "Accept exclusively";
+			this.acceptExclusivelyToolStripMenuItem.Click += new System.EventHandler(this.acceptExclusivelyToolStripMenuItem_Click);
+			// 
+			// rejectAllToolStripMenuItem
+			// 
+			this.rejectAllToolStripMenuItem.Name = "rejectAllToolStripMenuItem";
+			this.rejectAllToolStripMenuItem.Text = "Reject all peaks of the compound";
+			this.rejectAllToolStripMenuItem.Click += new System.EventHandler(this.rejectAllToolStripMenuItem_Click);
 			// 
 			// MenuStripIstd
 			// 
@@ -134,13 +245,50 @@ namespace SuperCell
 			// 
 			// MenuStripCompound
 			// 
+			this.MenuStripCompound.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.excludeFromSumToolStripMenuItem,
+			this.includeInSumToolStripMenuItem});
 			this.MenuStripCompound.Name = "MenuStripCompound";
 			this.MenuStripCompound.Size = new System.Drawing.Size(61, 4);
 			// 
+			// excludeFromSumToolStripMenuItem
+			// 
+			this.excludeFromSumToolStripMenuItem.Name = "excludeFromSumToolStripMenuItem";
+			this.excludeFromSumToolStripMenuItem.Text = "Leave out of the result sum";
+			this.excludeFromSumToolStripMenuItem.Click += new System.EventHandler(this.excludeFromSumToolStripMenuItem_Click);
+			// 
+			// includeInSumToolStripMenuItem
+			// 
+			this.includeInSumToolStripMenuItem.Name = "includeInSumToolStripMenuItem";
+			this.includeInSumToolStripMenuItem.Text = "Default (may be summed)";
+			this.includeInSumToolStripMenuItem.Click += new System.EventHandler(this.includeInSumToolStripMenuItem_Click);
+			// 
 			// MenuStripResult
 			// 
+			this.MenuStripResult.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.commentToolStripMenuItem,
+			this.overruleToolStripMenuItem,
+			this.removeOverruleToolStripMenuItem});
 			this.MenuStripResult.Name = "MenuStripResult";
 			this.MenuStripResult.Size = new System.Drawing.Size(61, 4);
+			// 
+			// commentToolStripMenuItem
+			// 
+			this.commentToolStripMenuItem.Name = "commentToolStripMenuItem";
+			this.commentToolStripMenuItem.Text = "Comment...";
+			this.commentToolStripMenuItem.Click += new System.EventHandler(this.commentToolStripMenuItem_Click);
+			// 
+			// overruleToolStripMenuItem
+			// 
+			this.overruleToolStripMenuItem.Name = "overruleToolStripMenuItem";
+			this.overruleToolStripMenuItem.Text = "Overrule concentration...";
+			this.overruleToolStripMenuItem.Click += new System.EventHandler(this.overruleToolStripMenuItem_Click);
+			// 
+			// removeOverruleToolStripMenuItem
+			// 
+			this.removeOverruleToolStripMenuItem.Name = "removeOverruleToolStripMenuItem";
+			this.removeOverruleToolStripMenuItem.Text = "Remove overrule";
+			this.removeOverruleToolStripMenuItem.Click += new System.EventHandler(this.removeOverruleToolStripMenuItem_Click);
 			// 
 			// MainForm
 			// 
@@ -153,6 +301,9 @@ namespace SuperCell
 			this.Controls.Add(this.menuStrip);
 			this.MainMenuStrip = this.menuStrip;
 			this.Name = "MainForm";
+			this.MenuStripPeak.ResumeLayout(false);
+			this.MenuStripCompound.ResumeLayout(false);
+			this.MenuStripResult.ResumeLayout(false);
 			this.menuStrip.ResumeLayout(false);
 			this.menuStrip.PerformLayout();
 			this.statusStrip.ResumeLayout(false);
@@ -165,7 +316,14 @@ namespace SuperCell
 		#endregion
 
 		private System.Windows.Forms.MenuStrip menuStrip;
+		private System.Windows.Forms.ToolStripMenuItem fileToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem newToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem openToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem addBatchesToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem saveToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem saveAsToolStripMenuItem;
 		public System.Windows.Forms.ToolStripMenuItem reviewToolStripMenuItem;
+		private System.Windows.Forms.ToolStripComboBox cbSample;
 		private System.Windows.Forms.StatusStrip statusStrip;
 		public System.Windows.Forms.ToolStripStatusLabel sslModified;
 		private System.Windows.Forms.Panel pnGrid;
@@ -176,5 +334,15 @@ namespace SuperCell
 		public System.Windows.Forms.ContextMenuStrip MenuStripIstd;
 		public System.Windows.Forms.ContextMenuStrip MenuStripCompound;
 		public System.Windows.Forms.ContextMenuStrip MenuStripResult;
+		private System.Windows.Forms.ToolStripMenuItem acceptToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem rejectToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem defaultToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem acceptExclusivelyToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem rejectAllToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem excludeFromSumToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem includeInSumToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem commentToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem overruleToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem removeOverruleToolStripMenuItem;
 	}
 }
