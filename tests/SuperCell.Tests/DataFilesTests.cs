@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+using Timer = System.Windows.Forms.Timer;
+
+namespace SuperCell.Tests
+{
+	/// <summary>
+	/// FindFiles and CreateMhBatch over a copy of tests/data. Every scan shows the licence form for
+	/// the data's one serial number and skips the first folder found, in directory order.
+	/// </summary>
+	public class DataFilesTests : IDisposable
+	{
+		static readonly string Repo = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
+		readonly string _root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+		readonly string _data;
+
+		public DataFilesTests()
+		{
+			_data = Copy("DataFiles");
+			Settings1.Default.MethodFolder = Copy("Methods");
+		}
+
+		public void Dispose() => Directory.Delete(_root, true);
+
+		string Copy(string name)
+		{
+			string from = Path.Combine(Repo, "tests", "data", name), to = Path.Combine(_root, name);
+			foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(to + file.Substring(from.Length)));
+				File.Copy(file, to + file.Substring(from.Length));
+			}
+			return to;
+		}
+
+		// Calls call while a timer clicks the button named answer on every modal form it finds;
+		// returns the number of forms answered.
+		static int Answering(string answer, Action call)
+		{
+			var answered = new HashSet<Form>();
+			using var timer = new Timer { Interval = 50 };
+			timer.Tick += (s, e) =>
+			{
+				foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && answered.Add(f)).ToList())
+					form.Controls.OfType<Button>().Single(b => b.Text == answer).PerformClick();
+			};
+			timer.Start();
+			call();
+			return answered.Count;
+		}
+
+		List<DataRow> Scan()
+		{
+			Assert.Equal(1, Answering("OK", () => FindFiles.Execute(_data)));
+			return FindFiles.Files.Rows.Cast<DataRow>().ToList();
+		}
+
+		[Fact]
+		public void ExecuteListsParsedFoldersWithBatchAndMethodAndDropsRemovedOnes()
+		{
+			Directory.CreateDirectory(Path.Combine(_data, "Notes.D"));
+			var folders = new[] { "QC3_SS1_25576229.D", "QC3_SS1_25576229_10.D", "QC3_SS1_25576230.D", "QC3_SS1_25576230_10.D" };
+			var rows = Scan();
+			var listed = rows.Select(r => (string)r["FileName"]).ToList();
+			Assert.Single(folders.Except(listed));
+			Assert.Equal(3, listed.Count);
+			foreach (var row in rows)
+			{
+				string sample = (string)row["SampleNumber"];
+				Assert.Equal(_data, row["FilePath"]);
+				Assert.StartsWith("QC3_SS1_" + sample, (string)row["FileName"]);
+				Assert.Equal(("QC3", "SS1"), (row["Separation"], row["CompoundSet"]));
+				Assert.Equal(((string)row["FileName"]).EndsWith("_10.D") ? 10.0 : 1.0, row["DilutionGroup"]);
+				Assert.Equal(sample == "25576229" ? 1 : 2, row["Batch"]);
+				Assert.Equal(sample + "_QC3_SS1_" + MainForm.UserName + ".batch.bin", row["BatchName"]);
+				Assert.Equal("QC3_SS1.m", row["Method"]);
+				Assert.Equal("Soil " + sample, row["SampleName"]);
+				Assert.Equal("US20451012", row["SerialNumber"]);
+				Assert.Equal(false, row["Include"]);
+			}
+
+			string removed = listed[0];
+			Directory.Delete(Path.Combine(_data, removed), true);
+			rows = Scan();
+			Assert.Equal(2, rows.Count);
+			Assert.DoesNotContain(removed, rows.Select(r => (string)r["FileName"]));
+			var samples = rows.Select(r => (string)r["SampleNumber"]).Distinct().OrderBy(s => s).ToList();
+			Assert.All(rows, r => Assert.Equal(samples.IndexOf((string)r["SampleNumber"]) + 1, r["Batch"]));
+		}
+
+		[Fact]
+		public void SerialNumberComesFromDevicesXmlThenPrePostIniThenInstrumentConfig()
+		{
+			void Write(string file, string text)
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(_root, "X.D", file)));
+				File.WriteAllText(Path.Combine(_root, "X.D", file), text);
+			}
+			string Devices(string msdSerial) => "<Devices><Device><Name>GC</Name><SerialNumber>CN11111111</SerialNumber></Device>" +
+				$"<Device><Name>5977B MSD</Name><SerialNumber>{msdSerial}</SerialNumber></Device></Devices>";
+
+			Write("ACQ.M/RapidControl.InstrumentConfig.xml", "<?xml version=\"1.0\"?>\r\n<Config><Value>&lt;strSerialNumber&gt;SG33333333&lt;/strSerialNumber&gt;</Value></Config>");
+			Write("PRE_POST.INI", "[PrePost]\r\nSerial_N=DE22222222\r\n");
+			Write("AcqData/Devices.xml", Devices("US44444444"));
+			Assert.Equal("US44444444", FindFiles.FindSerialNumber(_root, "X.D"));
+			Write("AcqData/Devices.xml", Devices(""));
+			Assert.Equal("DE22222222", FindFiles.FindSerialNumber(_root, "X.D"));
+			Write("PRE_POST.INI", "[PrePost]\r\nserial_n=DE2\r\n");
+			Assert.Equal("SG33333333", FindFiles.FindSerialNumber(_root, "X.D"));
+			Write("ACQ.M/RapidControl.InstrumentConfig.xml", "<?xml version=\"1.0\"?>\r\n<strSerialNumber>SG55555555</strSerialNumber>");
+			Assert.Equal("SG55555555", FindFiles.FindSerialNumber(_root, "X.D"));
+		}
+
+		[Fact]
+		public void OwnerIsTakenReleasedAndAnotherUsersFolderPrompts()
+		{
+			DataRow row = Scan()[0];
+			string ini = Path.Combine(_data, (string)row["FileName"], "supercell.ini");
+			FindFiles.SetOwner(row);
+			FindFiles.RefreshOwner();
+			Assert.Equal(MainForm.DomainAndUsername, row["Owner"]);
+			Assert.True(FindFiles.IsOwnedByMe(row));
+			Assert.Contains("Owner=" + MainForm.DomainAndUsername, File.ReadAllLines(ini));
+			FindFiles.Release(row);
+			FindFiles.RefreshOwner(row);
+			Assert.Equal("", row["Owner"]);
+			Assert.False(FindFiles.IsOwnedByMe(row));
+
+			File.WriteAllText(ini, "[Main]\r\nOwner=LAB\\other\r\n");
+			MainForm.Mainform = null; // the prompt's owner; another test's window may be disposed
+			FindFiles.SetOwnerCancelled = false;
+			Assert.Equal(1, Answering("No", () => FindFiles.SetOwner(row)));
+			Assert.Equal("LAB\\other", FindFiles.GetOwner(row));
+			Assert.False(FindFiles.SetOwnerCancelled);
+			Assert.Equal(1, Answering("Cancel", () => FindFiles.Release(row)));
+			Assert.Equal("LAB\\other", FindFiles.GetOwner(row));
+			Assert.True(FindFiles.SetOwnerCancelled);
+			Assert.Equal(1, Answering("Yes", () => FindFiles.SetOwner(row)));
+			FindFiles.RefreshOwner();
+			Assert.Equal(MainForm.DomainAndUsername, row["Owner"]);
+		}
+
+		// Program.MassHunterPath reads appSettings, which Mono reads once per domain: CreateMhBatch
+		// runs in a domain whose config names the console stand-in's folder.
+		[Serializable]
+		sealed class BatchRun(string methodFolder, object[] row, string[] files)
+		{
+			public void Run()
+			{
+				Settings1.Default.MethodFolder = methodFolder;
+				DataRow datarow = FindFiles.Files.NewRow();
+				datarow.ItemArray = row;
+				CreateMhBatch.Execute(9, datarow, files.ToList());
+				var results = Directory.GetFiles(Path.Combine((string)datarow["FilePath"], "QuantResults"));
+				for (int i = 0; i < 600 && CreateMhBatch.Count > 0; i++)
+					Thread.Sleep(100);
+				AppDomain.CurrentDomain.SetData("results", results);
+				AppDomain.CurrentDomain.SetData("count", CreateMhBatch.Count);
+			}
+		}
+
+		[Fact]
+		public void CreateMhBatchWritesScriptDeletesOldFilesAndItsBatchLoads()
+		{
+			DataRow row = Scan().OrderBy(r => r["FileName"]).First();
+			var files = FindFiles.Files.Select("Batch=" + row["Batch"], "FileName").Select(r => (string)r["FileName"]).ToArray();
+			string name = (string)row["BatchName"], results = Path.Combine(_data, "QuantResults");
+			Directory.CreateDirectory(results);
+			File.WriteAllText(Path.Combine(results, name), "old");
+			File.WriteAllText(Path.Combine(results, name.Replace(".batch.bin", ".audit.xml")), "old");
+			File.WriteAllText(Path.Combine(results, "other.batch.bin"), "other");
+
+			string config = Path.Combine(_root, "quant.config");
+			File.WriteAllText(config, "<configuration><appSettings><add key=\"MassHunterPath\" value=\"" +
+				Path.Combine(Repo, "stubs", "QuantConsole", "out") + "\" /></appSettings></configuration>");
+			var domain = AppDomain.CreateDomain("quant", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+			domain.DoCallBack(new BatchRun(Settings1.Default.MethodFolder, row.ItemArray, files).Run);
+			Assert.Equal(new[] { Path.Combine(results, "other.batch.bin") }, domain.GetData("results"));
+			Assert.Equal(0, domain.GetData("count"));
+			AppDomain.Unload(domain);
+
+			var script = File.ReadAllLines(Path.Combine(Path.GetTempPath(), "supercell-9.quant.script"));
+			Assert.Contains($"string DataPath=@\"{_data}\";", script);
+			Assert.Contains($"string BatchFileName=@\"{name}\";", script);
+			Assert.Contains($"string[] DataFiles = @\"{string.Join(",", files.Select(f => Path.Combine(_data, f)))}\".Split(',');", script);
+			Assert.Contains($"string Method = @\"{Path.Combine(Settings1.Default.MethodFolder, "QC3_SS1.m")}\";", script);
+
+			var set = new SuperDataSet();
+			bool modified = SuperDataSet.Fmodified;
+			SuperDataSet.Fmodified = true; // AddBatch sets Modified, which shows it in the main window
+			set.AddBatch(_data, Path.Combine("QuantResults", name));
+			SuperDataSet.Fmodified = modified;
+			Assert.Equal(files, set.TableBatch.Rows.Cast<DataRow>().Select(r => (string)r["DataFileName"]));
+			Assert.NotEmpty(set.TablePeak.Rows);
+		}
+	}
+}
