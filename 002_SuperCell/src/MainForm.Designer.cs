@@ -39,6 +39,15 @@ namespace SuperCell
 			this.saveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.saveAsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.reviewToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.limsSeparator = new System.Windows.Forms.ToolStripSeparator();
+			this.importFromLimsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.exportToLimsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.exportToExcelToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.toolsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.optionsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.inspectionMethodsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.cbSample = new System.Windows.Forms.ToolStripComboBox();
 			this.statusStrip = new System.Windows.Forms.StatusStrip();
 			this.sslModified = new System.Windows.Forms.ToolStripStatusLabel();
@@ -46,6 +55,17 @@ namespace SuperCell
 			this.dgvQuickBar = new System.Windows.Forms.DataGridView();
 			this.QuickBarCompound = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this.QuickBarAmount = new System.Windows.Forms.DataGridViewTextBoxColumn();
+			this.splDataFiles = new System.Windows.Forms.Splitter();
+			this.pnDataFiles = new System.Windows.Forms.Panel();
+			this.dgvDataFiles = new System.Windows.Forms.DataGridView();
+			this.flpDataFiles = new System.Windows.Forms.FlowLayoutPanel();
+			this.lbDataFolder = new System.Windows.Forms.Label();
+			this.tbDataFolder = new System.Windows.Forms.TextBox();
+			this.btRefreshDataFiles = new System.Windows.Forms.Button();
+			this.btTakeOwnership = new System.Windows.Forms.Button();
+			this.btRelease = new System.Windows.Forms.Button();
+			this.btCreateBatches = new System.Windows.Forms.Button();
+			this.tmCreateBatches = new System.Windows.Forms.Timer(this.components);
 			this.MenuStripPeak = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.MenuStripIstd = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.MenuStripCompound = new System.Windows.Forms.ContextMenuStrip(this.components);
@@ -60,12 +80,17 @@ namespace SuperCell
 			this.commentToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.overruleToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.removeOverruleToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.substituteIstdToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.menuStrip.SuspendLayout();
 			this.MenuStripPeak.SuspendLayout();
+			this.MenuStripIstd.SuspendLayout();
 			this.MenuStripCompound.SuspendLayout();
 			this.MenuStripResult.SuspendLayout();
 			this.statusStrip.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.dgvQuickBar)).BeginInit();
+			this.pnDataFiles.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.dgvDataFiles)).BeginInit();
+			this.flpDataFiles.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// menuStrip
@@ -73,6 +98,8 @@ namespace SuperCell
 			this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
 			this.fileToolStripMenuItem,
 			this.reviewToolStripMenuItem,
+			this.toolsToolStripMenuItem,
+			this.helpToolStripMenuItem,
 			this.cbSample});
 			this.menuStrip.Location = new System.Drawing.Point(0, 0);
 			this.menuStrip.Name = "menuStrip";
@@ -86,7 +113,11 @@ namespace SuperCell
 			this.openToolStripMenuItem,
 			this.addBatchesToolStripMenuItem,
 			this.saveToolStripMenuItem,
-			this.saveAsToolStripMenuItem});
+			this.saveAsToolStripMenuItem,
+			this.limsSeparator,
+			this.importFromLimsToolStripMenuItem,
+			this.exportToLimsToolStripMenuItem,
+			this.exportToExcelToolStripMenuItem});
 			this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
 			this.fileToolStripMenuItem.Text = "&File";
 			// 
@@ -123,11 +154,69 @@ namespace SuperCell
 			this.saveAsToolStripMenuItem.Text = "Save &as...";
 			this.saveAsToolStripMenuItem.Click += new System.EventHandler(this.saveAsToolStripMenuItem_Click);
 			// 
+			// limsSeparator
+			// 
+			this.limsSeparator.Name = "limsSeparator";
+			// 
+			// importFromLimsToolStripMenuItem
+			// 
+			this.importFromLimsToolStripMenuItem.Enabled = false;
+			this.importFromLimsToolStripMenuItem.Name = "importFromLimsToolStripMenuItem";
+			this.importFromLimsToolStripMenuItem.Text = "&Import from LIMS";
+			this.importFromLimsToolStripMenuItem.Click += new System.EventHandler(this.importFromLimsToolStripMenuItem_Click);
+			// 
+			// exportToLimsToolStripMenuItem
+			// 
+			this.exportToLimsToolStripMenuItem.Enabled = false;
+			this.exportToLimsToolStripMenuItem.Name = "exportToLimsToolStripMenuItem";
+			this.exportToLimsToolStripMenuItem.Text = "&Export to LIMS";
+			this.exportToLimsToolStripMenuItem.Click += new System.EventHandler(this.exportToLimsToolStripMenuItem_Click);
+			// 
+			// exportToExcelToolStripMenuItem
+			// 
+			this.exportToExcelToolStripMenuItem.Enabled = false;
+			this.exportToExcelToolStripMenuItem.Name = "exportToExcelToolStripMenuItem";
+			this.exportToExcelToolStripMenuItem.Text = "Export to E&xcel...";
+			this.exportToExcelToolStripMenuItem.Click += new System.EventHandler(this.exportToExcelToolStripMenuItem_Click);
+			// 
 			// reviewToolStripMenuItem
 			// 
 			this.reviewToolStripMenuItem.Name = "reviewToolStripMenuItem";
 			this.reviewToolStripMenuItem.Size = new System.Drawing.Size(56, 20);
 			this.reviewToolStripMenuItem.Text = "Review";
+			// 
+			// toolsToolStripMenuItem
+			// 
+			this.toolsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.optionsToolStripMenuItem,
+			this.inspectionMethodsToolStripMenuItem});
+			this.toolsToolStripMenuItem.Name = "toolsToolStripMenuItem";
+			this.toolsToolStripMenuItem.Text = "&Tools";
+			// 
+			// optionsToolStripMenuItem
+			// 
+			this.optionsToolStripMenuItem.Name = "optionsToolStripMenuItem";
+			this.optionsToolStripMenuItem.Text = "&Options...";
+			this.optionsToolStripMenuItem.Click += new System.EventHandler(this.optionsToolStripMenuItem_Click);
+			// 
+			// inspectionMethodsToolStripMenuItem
+			// 
+			this.inspectionMethodsToolStripMenuItem.Name = "inspectionMethodsToolStripMenuItem";
+			this.inspectionMethodsToolStripMenuItem.Text = "&Inspection methods...";
+			this.inspectionMethodsToolStripMenuItem.Click += new System.EventHandler(this.inspectionMethodsToolStripMenuItem_Click);
+			// 
+			// helpToolStripMenuItem
+			// 
+			this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.aboutToolStripMenuItem});
+			this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
+			this.helpToolStripMenuItem.Text = "&Help";
+			// 
+			// aboutToolStripMenuItem
+			// 
+			this.aboutToolStripMenuItem.Name = "aboutToolStripMenuItem";
+			this.aboutToolStripMenuItem.Text = "&About...";
+			this.aboutToolStripMenuItem.Click += new System.EventHandler(this.aboutToolStripMenuItem_Click);
 			// 
 			// cbSample
 			// 
@@ -197,6 +286,85 @@ namespace SuperCell
 			this.QuickBarAmount.ReadOnly = true;
 			this.QuickBarAmount.Width = 60;
 			// 
+			// splDataFiles
+			// 
+			this.splDataFiles.Dock = System.Windows.Forms.DockStyle.Bottom;
+			this.splDataFiles.Name = "splDataFiles";
+			// 
+			// pnDataFiles
+			// 
+			this.pnDataFiles.Controls.Add(this.dgvDataFiles);
+			this.pnDataFiles.Controls.Add(this.flpDataFiles);
+			this.pnDataFiles.Dock = System.Windows.Forms.DockStyle.Bottom;
+			this.pnDataFiles.Name = "pnDataFiles";
+			this.pnDataFiles.Size = new System.Drawing.Size(1008, 200);
+			// 
+			// dgvDataFiles
+			// 
+			this.dgvDataFiles.AllowUserToAddRows = false;
+			this.dgvDataFiles.AllowUserToDeleteRows = false;
+			this.dgvDataFiles.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.dgvDataFiles.Name = "dgvDataFiles";
+			this.dgvDataFiles.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+			this.dgvDataFiles.ColumnAdded += new System.Windows.Forms.DataGridViewColumnEventHandler(this.dgvDataFiles_ColumnAdded);
+			// 
+			// flpDataFiles
+			// 
+			this.flpDataFiles.AutoSize = true;
+			this.flpDataFiles.Controls.Add(this.lbDataFolder);
+			this.flpDataFiles.Controls.Add(this.tbDataFolder);
+			this.flpDataFiles.Controls.Add(this.btRefreshDataFiles);
+			this.flpDataFiles.Controls.Add(this.btTakeOwnership);
+			this.flpDataFiles.Controls.Add(this.btRelease);
+			this.flpDataFiles.Controls.Add(this.btCreateBatches);
+			this.flpDataFiles.Dock = System.Windows.Forms.DockStyle.Top;
+			this.flpDataFiles.Name = "flpDataFiles";
+			// 
+			// lbDataFolder
+			// 
+			this.lbDataFolder.Anchor = System.Windows.Forms.AnchorStyles.Left;
+			this.lbDataFolder.AutoSize = true;
+			this.lbDataFolder.Name = "lbDataFolder";
+			this.lbDataFolder.Text = "Data folder";
+			// 
+			// tbDataFolder
+			// 
+			this.tbDataFolder.Anchor = System.Windows.Forms.AnchorStyles.Left;
+			this.tbDataFolder.Name = "tbDataFolder";
+			this.tbDataFolder.Size = new System.Drawing.Size(400, 20);
+			// 
+			// btRefreshDataFiles
+			// 
+			this.btRefreshDataFiles.AutoSize = true;
+			this.btRefreshDataFiles.Name = "btRefreshDataFiles";
+			this.btRefreshDataFiles.Text = "Refresh";
+			this.btRefreshDataFiles.Click += new System.EventHandler(this.btRefreshDataFiles_Click);
+			// 
+			// btTakeOwnership
+			// 
+			this.btTakeOwnership.AutoSize = true;
+			this.btTakeOwnership.Name = "btTakeOwnership";
+			this.btTakeOwnership.Text = "Take ownership";
+			this.btTakeOwnership.Click += new System.EventHandler(this.btTakeOwnership_Click);
+			// 
+			// btRelease
+			// 
+			this.btRelease.AutoSize = true;
+			this.btRelease.Name = "btRelease";
+			this.btRelease.Text = "Release";
+			this.btRelease.Click += new System.EventHandler(this.btRelease_Click);
+			// 
+			// btCreateBatches
+			// 
+			this.btCreateBatches.AutoSize = true;
+			this.btCreateBatches.Name = "btCreateBatches";
+			this.btCreateBatches.Text = "Create batches";
+			this.btCreateBatches.Click += new System.EventHandler(this.btCreateBatches_Click);
+			// 
+			// tmCreateBatches
+			// 
+			this.tmCreateBatches.Tick += new System.EventHandler(this.tmCreateBatches_Tick);
+			// 
 			// MenuStripPeak
 			// 
 			this.MenuStripPeak.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
@@ -240,8 +408,16 @@ namespace SuperCell
 			// 
 			// MenuStripIstd
 			// 
+			this.MenuStripIstd.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.substituteIstdToolStripMenuItem});
 			this.MenuStripIstd.Name = "MenuStripIstd";
 			this.MenuStripIstd.Size = new System.Drawing.Size(61, 4);
+			// 
+			// substituteIstdToolStripMenuItem
+			// 
+			this.substituteIstdToolStripMenuItem.Name = "substituteIstdToolStripMenuItem";
+			this.substituteIstdToolStripMenuItem.Text = "Substitute ISTD...";
+			this.substituteIstdToolStripMenuItem.Click += new System.EventHandler(this.substituteIstdToolStripMenuItem_Click);
 			// 
 			// MenuStripCompound
 			// 
@@ -297,11 +473,14 @@ namespace SuperCell
 			this.ClientSize = new System.Drawing.Size(1008, 729);
 			this.Controls.Add(this.pnGrid);
 			this.Controls.Add(this.dgvQuickBar);
+			this.Controls.Add(this.splDataFiles);
+			this.Controls.Add(this.pnDataFiles);
 			this.Controls.Add(this.statusStrip);
 			this.Controls.Add(this.menuStrip);
 			this.MainMenuStrip = this.menuStrip;
 			this.Name = "MainForm";
 			this.MenuStripPeak.ResumeLayout(false);
+			this.MenuStripIstd.ResumeLayout(false);
 			this.MenuStripCompound.ResumeLayout(false);
 			this.MenuStripResult.ResumeLayout(false);
 			this.menuStrip.ResumeLayout(false);
@@ -309,6 +488,11 @@ namespace SuperCell
 			this.statusStrip.ResumeLayout(false);
 			this.statusStrip.PerformLayout();
 			((System.ComponentModel.ISupportInitialize)(this.dgvQuickBar)).EndInit();
+			this.pnDataFiles.ResumeLayout(false);
+			this.pnDataFiles.PerformLayout();
+			((System.ComponentModel.ISupportInitialize)(this.dgvDataFiles)).EndInit();
+			this.flpDataFiles.ResumeLayout(false);
+			this.flpDataFiles.PerformLayout();
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}
@@ -323,6 +507,15 @@ namespace SuperCell
 		private System.Windows.Forms.ToolStripMenuItem saveToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem saveAsToolStripMenuItem;
 		public System.Windows.Forms.ToolStripMenuItem reviewToolStripMenuItem;
+		private System.Windows.Forms.ToolStripSeparator limsSeparator;
+		private System.Windows.Forms.ToolStripMenuItem importFromLimsToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem exportToLimsToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem exportToExcelToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem toolsToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem optionsToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem inspectionMethodsToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem helpToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem aboutToolStripMenuItem;
 		private System.Windows.Forms.ToolStripComboBox cbSample;
 		private System.Windows.Forms.StatusStrip statusStrip;
 		public System.Windows.Forms.ToolStripStatusLabel sslModified;
@@ -330,6 +523,17 @@ namespace SuperCell
 		private System.Windows.Forms.DataGridView dgvQuickBar;
 		private System.Windows.Forms.DataGridViewTextBoxColumn QuickBarCompound;
 		private System.Windows.Forms.DataGridViewTextBoxColumn QuickBarAmount;
+		private System.Windows.Forms.Splitter splDataFiles;
+		private System.Windows.Forms.Panel pnDataFiles;
+		private System.Windows.Forms.DataGridView dgvDataFiles;
+		private System.Windows.Forms.FlowLayoutPanel flpDataFiles;
+		private System.Windows.Forms.Label lbDataFolder;
+		private System.Windows.Forms.TextBox tbDataFolder;
+		private System.Windows.Forms.Button btRefreshDataFiles;
+		private System.Windows.Forms.Button btTakeOwnership;
+		private System.Windows.Forms.Button btRelease;
+		private System.Windows.Forms.Button btCreateBatches;
+		private System.Windows.Forms.Timer tmCreateBatches;
 		public System.Windows.Forms.ContextMenuStrip MenuStripPeak;
 		public System.Windows.Forms.ContextMenuStrip MenuStripIstd;
 		public System.Windows.Forms.ContextMenuStrip MenuStripCompound;
@@ -344,5 +548,6 @@ namespace SuperCell
 		private System.Windows.Forms.ToolStripMenuItem commentToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem overruleToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem removeOverruleToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem substituteIstdToolStripMenuItem;
 	}
 }

@@ -45,6 +45,8 @@ namespace SuperCell
 			InitializeComponent();
 			Text = Application.ProductName;
 			SuperGrid = new SuperGrid(pnGrid);
+			RegisterDdeServer();
+			dgvDataFiles.DataSource = FindFiles.Files;
 			if (args.Length > 0)
 				OpenSuperBatch(args[0]);
 		}
@@ -72,8 +74,10 @@ namespace SuperCell
 		void ShowSuperBatch(string fileName)
 		{
 			FileName = fileName;
+			tbDataFolder.Text = Path.GetDirectoryName(Path.GetFullPath(fileName));
 			Text = Application.ProductName + " - " + fileName;
 			addBatchesToolStripMenuItem.Enabled = saveToolStripMenuItem.Enabled = saveAsToolStripMenuItem.Enabled = true;
+			importFromLimsToolStripMenuItem.Enabled = exportToLimsToolStripMenuItem.Enabled = exportToExcelToolStripMenuItem.Enabled = true;
 			SuperDataSet.Modified = false;
 			ShowErr();
 			ShowSamples();
@@ -280,13 +284,6 @@ namespace SuperCell
 		public void UpdateQuickJumpBar()
 		{
 			SuperGrid.FillQuickCompoundBar(dgvQuickBar);
-		}
-
-		/// <summary>
-		/// Shows the focused cell's data in the quantitation host; done by the DDE link.
-		/// </summary>
-		public void NavigateToMassHunterData()
-		{
 		}
 	}
 }
