@@ -51,8 +51,6 @@ namespace SuperCell
             this.dgvInspMeth.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
             this.inspectionMethodDataGridViewTextBoxColumn,
             this.methodCodeDataGridViewTextBoxColumn});
-            this.dgvInspMeth.DataMember = "Methods";
-            this.dgvInspMeth.DataSource = this.inspectionMethodDataSetBindingSource;
             this.dgvInspMeth.Location = new System.Drawing.Point(12, 12);
             this.dgvInspMeth.Name = "dgvInspMeth";
             this.dgvInspMeth.Size = new System.Drawing.Size(368, 356);

@@ -14,6 +14,10 @@ namespace SuperCell
         private void BtOK_Click(object sender, EventArgs e)
         {
             // OK replaces the map file with the whole dataset, including the grid edits.
+            inspectionMethodDataSet.Methods.Clear();
+            foreach (DataGridViewRow row in dgvInspMeth.Rows)
+                if (!row.IsNewRow)
+                    inspectionMethodDataSet.Methods.Rows.Add(row.Cells[0].Value, row.Cells[1].Value);
             inspectionMethodDataSet.WriteXml(MainForm.InspectionMethodMapFile);
             Close();
         }
@@ -31,6 +35,10 @@ namespace SuperCell
             {
                 inspectionMethodDataSet.ReadXml(MainForm.InspectionMethodMapFile);
             }
+            // The grid is not bound: Mono's grid showed no rows loaded here and lost rows typed into
+            // the binding source. It is filled here and read back on OK.
+            foreach (InspectionMethodDataSet.MethodsRow row in inspectionMethodDataSet.Methods.Rows)
+                dgvInspMeth.Rows.Add(row.InspectionMethod, row.MethodCode);
         }
     }
 }

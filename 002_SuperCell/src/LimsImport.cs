@@ -32,7 +32,7 @@ namespace SuperCell
             {
                 string limsFileFound = "";
                 // match as regex
-                Regex expr = new Regex(@"\\QGCMS_0*?" + samplenumber + @"_\d{8}_\d{6}\.xml$");
+                Regex expr = new Regex(@"[\\/]QGCMS_0*?" + samplenumber + @"_\d{8}_\d{6}\.xml$");
                 foreach (string lims_file in lims_files)
                 {
                     if (expr.IsMatch(lims_file))
