@@ -80,7 +80,7 @@ namespace SuperCell
 		public double[] B;
 		public double[] C;
 
-		public string SeparationText { get { return SuperDataSet.superDataSet.SuperCategory.Separations[Separation]; } }
+		public string SeparationText { get { return ((string)QCompoundRow["Separations"]).Split(' ')[Separation]; } }
 		public string CompoundSetText { get { return SuperDataSet.superDataSet.SuperCategory.CompoundSets[CompoundSet]; } }
 
 		/// <summary>

@@ -24,8 +24,9 @@ namespace SuperCell
             bool clearFound = false;
             // get all files that start with QGCMS
             string[] lims_files = Directory.GetFiles(path, "QGCMS*.xml");
-            // Sorted by name so the first regex hit is chosen in a stable order.
+            // Sorted by name, newest date and time first, so the first regex hit is the newest file.
             Array.Sort<string>(lims_files);
+            Array.Reverse(lims_files);
 
             // Samples in your batch or found...
             foreach (string samplenumber in SuperDataSet.superDataSet.SuperCategory.SampleNumbers)

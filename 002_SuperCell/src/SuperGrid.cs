@@ -326,8 +326,7 @@ namespace SuperCell {
 						if (cellCompound.DoSum) {
 							foreach (var cellDataCompound in cellCompound.DataCompoundCellList) {
 								if (cellDataCompound.CompoundCell.AutoDecided != null) {
-									var separationIndex = cellDataCompound.CompoundCell.AutoDecided.Separation;
-									var separation = SuperDataSet.SuperCategory.Separations[separationIndex];
+									var separation = cellDataCompound.CompoundCell.AutoDecided.DataCompoundCell.SeparationText;
 									var separationNumber = "M" + separation.Substring(separation.Length - 1);
 									if (!rtUnitList.Contains(separationNumber)) {
 										rtUnitList.Add(separationNumber);

@@ -86,16 +86,15 @@ namespace SuperCell.Tests
 		static T Find<T>(Form form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();
 
 		[Fact]
-		public void ImportReadsTheFirstFileByNameAndReportsASampleWithoutFile()
+		public void ImportReadsTheNewestFileAndReportsASampleWithoutFile()
 		{
 			Open();
 			Assert.Equal(new[] { "Missing LIMS file for sample\r\n'1001'." }, Menu("&File", "&Import from LIMS"));
 			var rows = SuperDataSet.superDataSet.TableFromLims.Select("", "ResultCode");
-			// The issue asks for the newest file; LimsImport takes the first by name, the oldest.
-			Assert.Equal(new[] { "1002|GC1|ANT|C-ANT|mg/kg|1|1", "1002|GC1|BF|BF|%|5|0.0002" },
+			Assert.Equal(new[] { "1002|GC1|ANT|C-ANT|mg/kg|1|9", "1002|GC1|BF|BF|%|5|0.0002" },
 				rows.Select(r => string.Join("|", r["SampleNumber"], r["InspMeth"], r["ResultCode"], r["InspChar"], r["Unit"], r["Decimals"], r["SpecificationLimit"])));
 			_form.ShowSample("1002");
-			Assert.Equal(1, ((CellResult)Grid[2, 0]).UnitScaledSpecificationLimit);
+			Assert.Equal(9, ((CellResult)Grid[2, 0]).UnitScaledSpecificationLimit);
 		}
 
 		[Fact]
@@ -112,14 +111,12 @@ namespace SuperCell.Tests
 
 			((CellResult)Grid[3, 0]).Comment = "checked; twice";
 			Assert.Equal(new[] { "LIMS result file created:\r\n" + file }, Menu("&File", "&Export to LIMS"));
-			// QERGDATH is left out: ExportToLimsResults looks the decided peak's separation up by
-			// its index among the compound's separations in the list of all separations.
 			Assert.Equal(new[]
 			{
-				"SAMPID;INSPCHAR;INSPMETH;SUBST;ATTRIBUT;MBEWERTG;GRUPPE1;CODE1;MITTELWERT;PRUEFER;SAMP_POS;MASCHINE;OVERWRITE;NO_SKIP;PRUEFBEMKT",
-				$"1002;C-ANT;GC1;;<;;;;0.5;{Environment.UserName};;;;;",
-				$"1002;BF;GC1;;;;;;0.00025;{Environment.UserName};;;;;checked, twice",
-			}, File.ReadAllLines(file).Select(l => string.Join(";", l.Split(';').Where((f, i) => i != 10))));
+				"SAMPID;INSPCHAR;INSPMETH;SUBST;ATTRIBUT;MBEWERTG;GRUPPE1;CODE1;MITTELWERT;PRUEFER;QERGDATH;SAMP_POS;MASCHINE;OVERWRITE;NO_SKIP;PRUEFBEMKT",
+				$"1002;C-ANT;GC1;;<;;;;0.5;{Environment.UserName};M3;;;;;",
+				$"1002;BF;GC1;;;;;;0.00025;{Environment.UserName};M4;;;;;checked, twice",
+			}, File.ReadAllLines(file));
 		}
 
 		[Fact]
