@@ -11,25 +11,13 @@ namespace SuperCell.Tests
 {
 	public class CreateBatchesTests : IDisposable
 	{
-		static readonly string Repo = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
 		readonly string _root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 
 		public void Dispose() => Directory.Delete(_root, true);
 
-		// Copies tests/data (DataFiles and Methods) to the root.
-		void CopyTestData()
-		{
-			string from = Path.Combine(Repo, "tests", "data");
-			foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-			{
-				Directory.CreateDirectory(Path.GetDirectoryName(_root + file.Substring(from.Length)));
-				File.Copy(file, _root + file.Substring(from.Length));
-			}
-		}
-
-		// Runs in a domain whose config points MassHunterPath at the console stand-in (Mono reads
-		// appSettings once per domain). Leaves "files" (the data files listed), "batches" (the super
-		// batch's batch files) and "grid" (per sample, the data files in its grid).
+		// Runs in the console stand-in's domain (DataFilesTests.QuantConsoleDomain). Leaves "files" (the
+		// data files listed), "batches" (the super batch's batch files) and "grid" (per sample, the data
+		// files in its grid).
 		[Serializable]
 		sealed class Job(string root)
 		{
@@ -71,11 +59,9 @@ namespace SuperCell.Tests
 		[Fact]
 		public void CreateBatchesQuantitatesTheIncludedFilesIntoTheSuperBatch()
 		{
-			CopyTestData();
-			string config = Path.Combine(_root, "quant.config");
-			File.WriteAllText(config, "<configuration><appSettings><add key=\"MassHunterPath\" value=\"" +
-				Path.Combine(Repo, "stubs", "QuantConsole", "out") + "\" /></appSettings></configuration>");
-			var domain = AppDomain.CreateDomain("batches", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+			DataFilesTests.Copy("DataFiles", _root);
+			DataFilesTests.Copy("Methods", _root);
+			var domain = DataFilesTests.QuantConsoleDomain(_root);
 			domain.DoCallBack(new Job(_root).Run);
 			var files = (string[])domain.GetData("files");
 			var batches = (string[])domain.GetData("batches");

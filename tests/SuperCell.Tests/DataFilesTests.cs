@@ -22,21 +22,32 @@ namespace SuperCell.Tests
 
 		public DataFilesTests()
 		{
-			_data = Copy("DataFiles");
-			Settings1.Default.MethodFolder = Copy("Methods");
+			_data = Copy("DataFiles", _root);
+			Settings1.Default.MethodFolder = Copy("Methods", _root);
 		}
 
 		public void Dispose() => Directory.Delete(_root, true);
 
-		string Copy(string name)
+		// Copies tests/data/name to root/name.
+		internal static string Copy(string name, string root)
 		{
-			string from = Path.Combine(Repo, "tests", "data", name), to = Path.Combine(_root, name);
+			string from = Path.Combine(Repo, "tests", "data", name), to = Path.Combine(root, name);
 			foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
 			{
 				Directory.CreateDirectory(Path.GetDirectoryName(to + file.Substring(from.Length)));
 				File.Copy(file, to + file.Substring(from.Length));
 			}
 			return to;
+		}
+
+		// Program.MassHunterPath reads appSettings, which Mono reads once per domain: a new domain whose
+		// config names the console stand-in's folder.
+		internal static AppDomain QuantConsoleDomain(string root)
+		{
+			string config = Path.Combine(root, "quant.config");
+			File.WriteAllText(config, "<configuration><appSettings><add key=\"MassHunterPath\" value=\"" +
+				Path.Combine(Repo, "stubs", "QuantConsole", "out") + "\" /></appSettings></configuration>");
+			return AppDomain.CreateDomain("quant", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
 		}
 
 		// Calls call while a timer clicks the button named answer on every modal form it finds;
@@ -146,8 +157,7 @@ namespace SuperCell.Tests
 			Assert.Equal(MainForm.DomainAndUsername, row["Owner"]);
 		}
 
-		// Program.MassHunterPath reads appSettings, which Mono reads once per domain: CreateMhBatch
-		// runs in a domain whose config names the console stand-in's folder.
+		// CreateMhBatch runs in the console stand-in's domain.
 		[Serializable]
 		sealed class BatchRun(string methodFolder, object[] row, string[] files)
 		{
@@ -176,10 +186,7 @@ namespace SuperCell.Tests
 			File.WriteAllText(Path.Combine(results, name.Replace(".batch.bin", ".audit.xml")), "old");
 			File.WriteAllText(Path.Combine(results, "other.batch.bin"), "other");
 
-			string config = Path.Combine(_root, "quant.config");
-			File.WriteAllText(config, "<configuration><appSettings><add key=\"MassHunterPath\" value=\"" +
-				Path.Combine(Repo, "stubs", "QuantConsole", "out") + "\" /></appSettings></configuration>");
-			var domain = AppDomain.CreateDomain("quant", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+			var domain = QuantConsoleDomain(_root);
 			domain.DoCallBack(new BatchRun(Settings1.Default.MethodFolder, row.ItemArray, files).Run);
 			Assert.Equal(new[] { Path.Combine(results, "other.batch.bin") }, domain.GetData("results"));
 			Assert.Equal(0, domain.GetData("count"));
