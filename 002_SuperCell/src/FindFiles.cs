@@ -140,6 +140,7 @@ namespace SuperCell
         public static void Execute(string path)
         {
             HashSet<string> serials = new HashSet<string>();
+            HashSet<string> blocked = new HashSet<string>();
             if (String.IsNullOrWhiteSpace(path))
             {
                 return;
@@ -202,8 +203,12 @@ namespace SuperCell
                         LicenseForm.CheckSerialNumber(SerialNumber, psModelOld);
                         if (LicenseForm.BlockUsage)
                         {
-                            continue;
+                            blocked.Add(SerialNumber);
                         }
+                    }
+                    if (blocked.Contains(SerialNumber))
+                    {
+                        continue;
                     }
 
                     string filePath = Path.GetDirectoryName(dataFile);

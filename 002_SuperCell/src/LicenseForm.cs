@@ -10,7 +10,7 @@ namespace SuperCell;
 public class LicenseForm : Form
 {
     /// <summary>
-    /// Set by every check; FindFiles skips the data file that was checked while it is true.
+    /// Set by every check; FindFiles skips every data file of a serial number whose check set it.
     /// </summary>
     public static bool BlockUsage;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
-using Timer = System.Windows.Forms.Timer;
 
 namespace SuperCell.Tests
 {
@@ -27,12 +26,7 @@ namespace SuperCell.Tests
 				Settings1.Default.CreateBatchWaitTime = 200;
 				var form = new MainForm(new string[0]);
 				form.NewSuperBatch(Path.Combine(root, "super.zip"));
-				using var licence = new Timer { Interval = 50 };
-				licence.Tick += (s, e) => Application.OpenForms.OfType<LicenseForm>().FirstOrDefault()?.Close();
-				licence.Start();
-				form.RefreshDataFiles();
-				licence.Stop();
-				foreach (DataRow row in FindFiles.Files.Rows)
+				foreach (DataRow row in DataFilesTests.ListDataFiles(Path.Combine(root, "DataFiles")))
 					row["Include"] = true;
 				form.CreateBatches();
 				var set = SuperDataSet.superDataSet;
@@ -68,8 +62,7 @@ namespace SuperCell.Tests
 			var grid = (string[])domain.GetData("grid");
 			AppDomain.Unload(domain);
 
-			// The licence check skips the first folder found of the data's one serial number.
-			Assert.Equal(3, files.Length);
+			Assert.Equal(4, files.Length);
 			Assert.Equal(new[] { "25576229", "25576230" }.Select(s => Path.Combine("DataFiles", "QuantResults", s + "_QC3_SS1_" + MainForm.UserName + ".batch.bin")), batches);
 			Assert.Equal(files, grid);
 		}

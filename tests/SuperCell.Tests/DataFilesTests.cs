@@ -11,8 +11,8 @@ using Timer = System.Windows.Forms.Timer;
 namespace SuperCell.Tests
 {
 	/// <summary>
-	/// FindFiles and CreateMhBatch over a copy of tests/data. Every scan shows the licence form for
-	/// the data's one serial number and skips the first folder found, in directory order.
+	/// FindFiles and CreateMhBatch over a copy of tests/data. The licence check refuses every
+	/// instrument, so FindFiles.Execute lists none of its folders: the tests begin behind the check.
 	/// </summary>
 	public class DataFilesTests : IDisposable
 	{
@@ -66,43 +66,32 @@ namespace SuperCell.Tests
 			return answered.Count;
 		}
 
-		List<DataRow> Scan()
+		// Puts the rows into FindFiles.Files that Execute lists for the data's folders once their
+		// instrument passes the licence check, batch numbers by sample; returns them.
+		internal static List<DataRow> ListDataFiles(string data)
 		{
-			Assert.Equal(1, Answering("OK", () => FindFiles.Execute(_data)));
-			return FindFiles.Files.Rows.Cast<DataRow>().ToList();
-		}
-
-		[Fact]
-		public void ExecuteListsParsedFoldersWithBatchAndMethodAndDropsRemovedOnes()
-		{
-			Directory.CreateDirectory(Path.Combine(_data, "Notes.D"));
-			var folders = new[] { "QC3_SS1_25576229.D", "QC3_SS1_25576229_10.D", "QC3_SS1_25576230.D", "QC3_SS1_25576230_10.D" };
-			var rows = Scan();
-			var listed = rows.Select(r => (string)r["FileName"]).ToList();
-			Assert.Single(folders.Except(listed));
-			Assert.Equal(3, listed.Count);
-			foreach (var row in rows)
+			FindFiles.Files.Clear();
+			var samples = new List<string>();
+			foreach (var folder in Directory.GetDirectories(data, "*.D").OrderBy(f => f))
 			{
-				string sample = (string)row["SampleNumber"];
-				Assert.Equal(_data, row["FilePath"]);
-				Assert.StartsWith("QC3_SS1_" + sample, (string)row["FileName"]);
-				Assert.Equal(("QC3", "SS1"), (row["Separation"], row["CompoundSet"]));
-				Assert.Equal(((string)row["FileName"]).EndsWith("_10.D") ? 10.0 : 1.0, row["DilutionGroup"]);
-				Assert.Equal(sample == "25576229" ? 1 : 2, row["Batch"]);
-				Assert.Equal(sample + "_QC3_SS1_" + MainForm.UserName + ".batch.bin", row["BatchName"]);
-				Assert.Equal("QC3_SS1.m", row["Method"]);
-				Assert.Equal("Soil " + sample, row["SampleName"]);
-				Assert.Equal("US20451012", row["SerialNumber"]);
-				Assert.Equal(false, row["Include"]);
+				var parser = new FileNameParser(Path.GetFileName(folder));
+				if (!samples.Contains(parser.SampleNumber))
+					samples.Add(parser.SampleNumber);
+				DataRow dr = FindFiles.Files.NewRow();
+				dr["FilePath"] = data;
+				dr["FileName"] = Path.GetFileName(folder);
+				dr["SampleNumber"] = parser.SampleNumber;
+				dr["Separation"] = parser.Separation;
+				dr["CompoundSet"] = parser.CompoundSet;
+				dr["DilutionGroup"] = parser.DilutionGroup;
+				dr["Batch"] = samples.Count;
+				dr["BatchName"] = Path.GetFileName(FindFiles.GetProposedBatchFile(dr));
+				dr["Method"] = Path.GetFileName(FindFiles.GetProposedMethod(dr));
+				dr["Include"] = false;
+				dr["Owner"] = string.Empty;
+				FindFiles.Files.Rows.Add(dr);
 			}
-
-			string removed = listed[0];
-			Directory.Delete(Path.Combine(_data, removed), true);
-			rows = Scan();
-			Assert.Equal(2, rows.Count);
-			Assert.DoesNotContain(removed, rows.Select(r => (string)r["FileName"]));
-			var samples = rows.Select(r => (string)r["SampleNumber"]).Distinct().OrderBy(s => s).ToList();
-			Assert.All(rows, r => Assert.Equal(samples.IndexOf((string)r["SampleNumber"]) + 1, r["Batch"]));
+			return FindFiles.Files.Rows.Cast<DataRow>().ToList();
 		}
 
 		[Fact]
@@ -131,7 +120,7 @@ namespace SuperCell.Tests
 		[Fact]
 		public void OwnerIsTakenReleasedAndAnotherUsersFolderPrompts()
 		{
-			DataRow row = Scan()[0];
+			DataRow row = ListDataFiles(_data)[0];
 			string ini = Path.Combine(_data, (string)row["FileName"], "supercell.ini");
 			FindFiles.SetOwner(row);
 			FindFiles.RefreshOwner();
@@ -178,7 +167,7 @@ namespace SuperCell.Tests
 		[Fact]
 		public void CreateMhBatchWritesScriptDeletesOldFilesAndItsBatchLoads()
 		{
-			DataRow row = Scan().OrderBy(r => r["FileName"]).First();
+			DataRow row = ListDataFiles(_data)[0];
 			var files = FindFiles.Files.Select("Batch=" + row["Batch"], "FileName").Select(r => (string)r["FileName"]).ToArray();
 			string name = (string)row["BatchName"], results = Path.Combine(_data, "QuantResults");
 			Directory.CreateDirectory(results);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -67,38 +68,39 @@ namespace SuperCell.Tests
 		}
 
 		[Fact]
-		public void UnlicensedSerialBlocksTheFirstDataFolder()
+		public void UnlicensedSerialsBlockEveryDataFolder()
 		{
 			var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-			var data = Path.Combine(root, "data");
-			Directory.CreateDirectory(Path.Combine(data, "QC3_SS1_12345.D"));
-			Directory.CreateDirectory(Path.Combine(data, "QC3_SS1_12345_10.D"));
-			Directory.CreateDirectory(Path.Combine(root, "methods"));
-			Settings1.Default.MethodFolder = Path.Combine(root, "methods");
+			var data = DataFilesTests.Copy("DataFiles", root);
+			foreach (var folder in new[] { "QC3_SS1_12345.D", "QC3_SS1_12345_10.D" })
+			{
+				Directory.CreateDirectory(Path.Combine(data, folder, "AcqData"));
+				File.WriteAllText(Path.Combine(data, folder, "AcqData", "Devices.xml"),
+					"<Devices><Device><Name>5977B MSD</Name><SerialNumber>US99990001</SerialNumber></Device></Devices>");
+			}
+			Settings1.Default.MethodFolder = DataFilesTests.Copy("Methods", root);
+			DataFilesTests.ListDataFiles(data); // an earlier listing
 
-			int shown = 0;
-			string message = null;
+			var messages = new List<string>();
 			Action closeLicenseForm = null;
 			closeLicenseForm = () =>
 			{
 				var form = Application.OpenForms.OfType<LicenseForm>().FirstOrDefault();
-				if (form == null)
+				if (form != null)
 				{
-					OnNextTick(closeLicenseForm);
-					return;
+					messages.Add(form.Controls.OfType<Label>().Single().Text);
+					form.Close();
 				}
-				shown++;
-				message = form.Controls.OfType<Label>().Single().Text;
-				form.Close();
+				OnNextTick(closeLicenseForm);
 			};
 			OnNextTick(closeLicenseForm);
 			FindFiles.Execute(data);
+			closeLicenseForm = () => { };
 
-			Assert.Equal(1, shown);
-			Assert.Contains("NL06245880", message);
-			Assert.Contains("not licensed", message);
-			Assert.True(LicenseForm.BlockUsage);
-			Assert.Equal(1, FindFiles.Files.Rows.Count);
+			Assert.Equal(2, messages.Count);
+			Assert.Contains("US20451012", messages.Single(m => !m.Contains("US99990001")));
+			Assert.All(messages, m => Assert.Contains("not licensed", m));
+			Assert.Empty(FindFiles.Files.Rows);
 			Directory.Delete(root, true);
 		}
 	}
