@@ -607,15 +607,15 @@ namespace SuperCell {
     							worksheetCell3.Value = cellR.ResultCode;
     						}
     					}
-    					// The shift is checked against the last cell read from column c, after the
-    					// row loop ends, so the whole column is shifted by one or two depending on
-    					// that cell's type.
-    					if (cell2 is CellCompound) {
-    						shift++;
-    					}
-    					if (cell2 is CellResult) {
-    						shift += 2;
-    					}
+    				}
+    				// The shift is checked against the last cell read from column c, after the
+    				// row loop ends, so the whole column is shifted by one or two depending on
+    				// that cell's type.
+    				if (cell2 is CellCompound) {
+    					shift++;
+    				}
+    				if (cell2 is CellResult) {
+    					shift += 2;
     				}
 				}
 

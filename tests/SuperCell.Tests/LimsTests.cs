@@ -132,6 +132,11 @@ namespace SuperCell.Tests
 			using var book = new XLWorkbook(file);
 			Assert.Equal(new[] { "Files", "Table", "Summary", "Calibration", "Ions" }, book.Worksheets.Select(w => w.Name));
 			Assert.Equal(new[] { "QC3_SS1_1001.D", "QC3_SS1_1001_10.D", "QC4_SS1_1001.D" }, book.Worksheet("Files").Column(1).CellsUsed().Skip(1).Select(c => c.GetString()).OrderBy(n => n));
+			// Each result row keeps its result and result code in the same columns, and its first compound, and
+			// that compound's separation, under their headers.
+			var table = book.Worksheet("Table");
+			Assert.Equal(new[] { "12.0 ANT Anthracene QC3", "6.0 BF BbF (1) QC4" }, new[] { 3, 4 }.Select(r => string.Join(" ", new[] { 2, 3, 4, 6 }.Select(c => table.Cell(r, c).GetString()))));
+			Assert.Equal(("Dilution", "Sep."), (table.Cell(1, 4).GetString(), table.Cell(1, 6).GetString()));
 			var summary = book.Worksheet("Summary").RowsUsed().Skip(1).Select(r => r.Cell(1).GetString() + " " + r.Cell(2).GetString() + " " + r.Cell(3).GetString());
 			Assert.Equal(new[] { "1001 ANT 12.0", "1001 BF 6.0" }, summary);
 			var calibration = book.Worksheet("Calibration");
