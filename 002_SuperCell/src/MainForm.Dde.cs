@@ -78,10 +78,12 @@ namespace SuperCell
 		}
 
 		/// <summary>
-		/// Shows the focused cell's data in the quantitation host; done by the DDE link.
+		/// Shows the focused cell's data in the quantitation host; done by the DDE link. Called
+		/// whenever a data cell gets the focus, which also enables the LIMS export.
 		/// </summary>
 		public void NavigateToMassHunterData()
 		{
+			exportToLimsToolStripMenuItem.Enabled = true;
 			var cell = SuperDataSet.SuperSelection.Cell;
 			if (cell?.TargetCompoundRow == null)
 				return;

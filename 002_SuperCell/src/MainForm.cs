@@ -77,7 +77,9 @@ namespace SuperCell
 			tbDataFolder.Text = Path.GetDirectoryName(Path.GetFullPath(fileName));
 			Text = Application.ProductName + " - " + fileName;
 			addBatchesToolStripMenuItem.Enabled = saveToolStripMenuItem.Enabled = saveAsToolStripMenuItem.Enabled = true;
-			importFromLimsToolStripMenuItem.Enabled = exportToLimsToolStripMenuItem.Enabled = exportToExcelToolStripMenuItem.Enabled = true;
+			importFromLimsToolStripMenuItem.Enabled = exportToExcelToolStripMenuItem.Enabled = true;
+			// The LIMS export writes the focused cell's sample; it is enabled once a data cell has the focus.
+			exportToLimsToolStripMenuItem.Enabled = SuperDataSet.SuperSelection.Cell != null;
 			SuperDataSet.Modified = false;
 			ShowErr();
 			ShowSamples();

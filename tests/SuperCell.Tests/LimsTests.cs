@@ -103,9 +103,11 @@ namespace SuperCell.Tests
 			Open();
 			Menu("&File", "&Import from LIMS");
 			_form.ShowSample("1002");
+			var file = Path.Combine(_root, "out", "1002.csv");
+			Assert.Empty(Menu("&File", "&Export to LIMS")); // no focused cell yet
+			Assert.False(File.Exists(file));
 			Grid.Selection.Focus(new Position(2, 4), true);
 			Assert.NotNull(SuperDataSet.SuperSelection.Cell);
-			var file = Path.Combine(_root, "out", "1002.csv");
 			Assert.Equal(new[] { "Results above the specification limit need a comment:\r\nBF" }, Menu("&File", "&Export to LIMS"));
 			Assert.False(File.Exists(file));
 
