@@ -74,6 +74,7 @@ namespace SuperCell
 		void ShowSuperBatch(string fileName)
 		{
 			FileName = fileName;
+			_fileBatches.Clear();
 			tbDataFolder.Text = Path.GetDirectoryName(Path.GetFullPath(fileName));
 			Text = Application.ProductName + " - " + fileName;
 			addBatchesToolStripMenuItem.Enabled = saveToolStripMenuItem.Enabled = saveAsToolStripMenuItem.Enabled = true;
@@ -92,6 +93,7 @@ namespace SuperCell
 		{
 			var folder = Path.GetDirectoryName(Path.GetFullPath(FileName));
 			var folderUri = new Uri(folder + Path.DirectorySeparatorChar);
+			_fileBatches.Clear();
 			foreach (var file in batchFiles)
 			{
 				var relative = Uri.UnescapeDataString(folderUri.MakeRelativeUri(new Uri(Path.GetFullPath(file))).ToString());

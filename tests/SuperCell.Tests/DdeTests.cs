@@ -119,6 +119,13 @@ namespace SuperCell.Tests
 				Grid.Selection.Focus(new Position(3, 4), true);
 				// BbF (1) of QC4_SS1_1002: the file's batch 0 (1 in the super batch), sample 1, compound 1.
 				Assert.Equal(new[] { "SYSTEM NAVIGATE 0,1,1" }, host.Commands);
+
+				// The batch written again with a third sample (the file's sample 2), and added again.
+				_form.AddBatches(new[] { TestBatches.Write(_root, "QC4_SS1", new TestBatches.Peak("QC4_SS1_1001", "BbF (1)", 2),
+					new TestBatches.Peak("QC4_SS1_1002", "BbF (1)", 1), new TestBatches.Peak("QC4_SS1_1003", "BbF (1)", 3)) });
+				_form.ShowSample("1003");
+				Grid.Selection.Focus(new Position(3, 4), true);
+				Assert.Equal("SYSTEM NAVIGATE 0,2,1", host.Commands.Last());
 			}
 			finally
 			{
