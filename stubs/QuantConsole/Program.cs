@@ -32,6 +32,10 @@ namespace QuantConsole
             for (short sampleId = 0; sampleId < dataFiles.Length; sampleId++)
                 Analyze(batch, dataFiles[sampleId], sampleId);
             batch.SaveBatchTable(values["DataPath"], values["BatchFileName"]);
+            var context = new AppCommandContext();
+            context.OpenBatch(values["DataPath"], values["BatchFileName"]);
+            new CmdQuantitate(context, 0).Do();
+            new CmdSaveBatchTable(context, 0).Do();
             return 0;
         }
 
@@ -72,15 +76,13 @@ namespace QuantConsole
         }
 
         /// <summary>
-        /// Takes each compound's and qualifier's peak (same MZ, nearest retention time within 0.1 min) as PeakID 0, fits
-        /// a straight line through the enabled calibration levels (response relative to the ISTD against concentration
-        /// relative to the ISTD concentration) and calculates the concentration from it.
+        /// Takes each compound's and qualifier's peak (same MZ, nearest retention time within 0.1 min) as PeakID 0; the
+        /// host's CmdQuantitate then calculates the concentrations.
         /// </summary>
         private static void Analyze(BatchDataSet batch, string dataFile, short sampleId)
         {
             double[][] peaks = File.ReadAllLines(Path.Combine(dataFile, "AcqData", "peaks.csv")).Skip(1).Where(l => l.Trim() != "")
                 .Select(l => l.Split(',').Select(v => double.Parse(v, Invariant)).ToArray()).ToArray();
-            DataRow sample = batch.Tables["Batch"].Rows.Find(new object[] { 0, sampleId });
             DataRow[] compounds = batch.Tables["TargetCompound"].Select("SampleID=" + sampleId);
             foreach (DataRow compound in compounds)
             {
@@ -90,7 +92,6 @@ namespace QuantConsole
                 int quant = (bool)compound["QuantitateByHeight"] ? 3 : 2;
                 compound["PrimaryHitPeakID"] = 0;
                 DataRow peakRow = NewPeakRow(batch.Tables["Peak"], compound, peak);
-                peakRow["TargetResponse"] = peak[quant];
                 peakRow["RetentionTime"] = peak[1];
                 peakRow.Table.Rows.Add(peakRow);
                 string filter = string.Format("SampleID={0} AND CompoundID={1}", sampleId, compound["CompoundID"]);
@@ -104,29 +105,6 @@ namespace QuantConsole
                     qualifierRow["QualifierResponseRatio"] = 100 * qualifierPeak[quant] / peak[quant];
                     qualifierRow.Table.Rows.Add(qualifierRow);
                 }
-            }
-            foreach (DataRow compound in compounds)
-            {
-                DataRow istd = compound.IsNull("ISTDCompoundID") ? null : compounds.FirstOrDefault(c => c["CompoundID"].Equals(compound["ISTDCompoundID"]));
-                double istdConcentration = istd == null || istd.IsNull("ISTDConcentration") ? 1 : (double)istd["ISTDConcentration"];
-                DataRow[] levels = batch.Tables["Calibration"].Select(string.Format("SampleID={0} AND CompoundID={1} AND LevelEnable=true", sampleId, compound["CompoundID"]));
-                compound["CurveFit"] = "fitLinear";
-                if (levels.Length < 2)
-                    continue;
-                double[] x = levels.Select(l => (double)l["LevelConcentration"] / istdConcentration).ToArray();
-                double[] y = levels.Select(l => (double)l["LevelResponse"]).ToArray();
-                double mx = x.Average(), my = y.Average();
-                double a = x.Zip(y, (xi, yi) => (xi - mx) * (yi - my)).Sum() / x.Sum(xi => (xi - mx) * (xi - mx));
-                double b = my - a * mx;
-                compound["CurveFitFormula"] = string.Format(Invariant, "y = {0:G6} * x {1} {2:G6}", a, b < 0 ? "-" : "+", Math.Abs(b));
-
-                DataRow peak = batch.Tables["Peak"].Rows.Find(new object[] { 0, sampleId, compound["CompoundID"], 0 });
-                DataRow istdPeak = istd == null ? null : batch.Tables["Peak"].Rows.Find(new object[] { 0, sampleId, istd["CompoundID"], 0 });
-                if (peak == null || (istd != null && istdPeak == null))
-                    continue;
-                double response = (double)peak["TargetResponse"] / (istdPeak == null ? 1 : (double)istdPeak["TargetResponse"]);
-                double istdDilution = sample.IsNull("ISTDDilution") ? 1 : (double)sample["ISTDDilution"];
-                peak["CalculatedConcentration"] = (response - b) / a * istdConcentration * istdDilution;
             }
         }
 

@@ -2,6 +2,7 @@
 // target compound's column, quantitating a batch and saving the batch file.
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 
 namespace Agilent.MassSpectrometry.CommandModel
@@ -29,28 +30,44 @@ namespace Agilent.MassSpectrometry.DataAnalysis.Quantitative
     }
 
     /// <summary>
-    /// Sets each target compound's TargetResponse (its primary peak's area, or height, divided by that of its ISTD in the
-    /// same sample) and CalculatedConcentration (by a line fitted through the compound's enabled calibration levels).
+    /// Sets each target compound's TargetResponse (its primary peak's area, or height), fits a straight line through its
+    /// enabled calibration levels (response relative to the ISTD against concentration relative to the ISTD
+    /// concentration), writes it as CurveFitFormula and calculates CalculatedConcentration from it, times the ISTD
+    /// concentration and the sample's ISTDDilution.
     /// </summary>
     public class CmdQuantitate(AppCommandContext context, short batchId) : CommandBase
     {
         public override void Do()
         {
-            DataTable compounds = context.BatchDataSet.Tables["TargetCompound"];
-            foreach (DataRow compound in compounds.Select("BatchID=" + batchId))
+            DataSet batch = context.BatchDataSet;
+            DataRow[] compounds = batch.Tables["TargetCompound"].Select("BatchID=" + batchId);
+            foreach (DataRow compound in compounds)
+                if (PrimaryPeak(compound) is DataRow primary)
+                    primary["TargetResponse"] = primary[compound["QuantitateByHeight"] is true ? "Height" : "Area"];
+            foreach (DataRow compound in compounds)
             {
-                DataRow peak = PrimaryPeak(compound);
-                if (peak == null)
+                DataRow istd = compound.IsNull("ISTDCompoundID") ? null
+                    : compound.Table.Rows.Find(new[] { compound["BatchID"], compound["SampleID"], compound["ISTDCompoundID"] });
+                double istdConcentration = istd == null || istd.IsNull("ISTDConcentration") ? 1 : (double)istd["ISTDConcentration"];
+                DataRow[] levels = compound.GetChildRows("FK_TargetCompound_Calibration").Where(level => level["LevelEnable"] is true).ToArray();
+                compound["CurveFit"] = "fitLinear";
+                if (levels.Length < 2)
                     continue;
-                double response = Response(compound, peak);
-                if (!compound.IsNull("ISTDCompoundID"))
-                {
-                    DataRow istd = compounds.Rows.Find(new[] { compound["BatchID"], compound["SampleID"], compound["ISTDCompoundID"] });
-                    DataRow istdPeak = istd == null ? null : PrimaryPeak(istd);
-                    response = istdPeak == null ? double.NaN : response / Response(istd, istdPeak);
-                }
-                peak["TargetResponse"] = response;
-                peak["CalculatedConcentration"] = Concentration(compound, response);
+                double[] x = levels.Select(l => (double)l["LevelConcentration"] / istdConcentration).ToArray();
+                double[] y = levels.Select(l => (double)l["LevelResponse"]).ToArray();
+                double mx = x.Average(), my = y.Average();
+                double a = x.Zip(y, (xi, yi) => (xi - mx) * (yi - my)).Sum() / x.Sum(xi => (xi - mx) * (xi - mx));
+                double b = my - a * mx;
+                compound["CurveFitFormula"] = string.Format(CultureInfo.InvariantCulture, "y = {0:G6} * x {1} {2:G6}", a, b < 0 ? "-" : "+", Math.Abs(b));
+
+                DataRow peak = PrimaryPeak(compound);
+                DataRow istdPeak = istd == null ? null : PrimaryPeak(istd);
+                if (peak == null || (istd != null && istdPeak == null))
+                    continue;
+                double response = (double)peak["TargetResponse"] / (istdPeak == null ? 1 : (double)istdPeak["TargetResponse"]);
+                DataRow sample = batch.Tables["Batch"].Rows.Find(new[] { compound["BatchID"], compound["SampleID"] });
+                double istdDilution = sample.IsNull("ISTDDilution") ? 1 : (double)sample["ISTDDilution"];
+                peak["CalculatedConcentration"] = (response - b) / a * istdConcentration * istdDilution;
             }
             context.SetBatchDirty(batchId, true);
         }
@@ -59,23 +76,6 @@ namespace Agilent.MassSpectrometry.DataAnalysis.Quantitative
         {
             return compound.IsNull("PrimaryHitPeakID") ? null : compound.Table.DataSet.Tables["Peak"].Rows.Find(
                 new[] { compound["BatchID"], compound["SampleID"], compound["CompoundID"], compound["PrimaryHitPeakID"] });
-        }
-
-        private static double Response(DataRow compound, DataRow peak)
-        {
-            return peak[compound["QuantitateByHeight"] is true ? "Height" : "Area"] is double value ? value : double.NaN;
-        }
-
-        private static object Concentration(DataRow compound, double response)
-        {
-            var levels = compound.GetChildRows("FK_TargetCompound_Calibration")
-                .Where(level => level["LevelEnable"] is true && level["LevelConcentration"] is double && level["LevelResponse"] is double)
-                .Select(level => (x: (double)level["LevelConcentration"], y: (double)level["LevelResponse"])).ToArray();
-            if (levels.Length < 2)
-                return DBNull.Value;
-            double mx = levels.Average(l => l.x), my = levels.Average(l => l.y);
-            double slope = levels.Sum(l => (l.x - mx) * (l.y - my)) / levels.Sum(l => (l.x - mx) * (l.x - mx));
-            return slope == 0 || double.IsNaN(slope) ? DBNull.Value : (response - (my - slope * mx)) / slope;
         }
     }
 

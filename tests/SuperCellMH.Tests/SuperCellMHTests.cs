@@ -92,7 +92,8 @@ namespace SuperCellMH.Tests
 			table.Rows.Add(row);
 		}
 
-		/// <summary>Batch 1, samples 1 and 2, each with ISTDs 1 and 2 and targets 3 and 4 on ISTD 1; compound c has area 100*c.</summary>
+		/// <summary>Batch 1, samples 1 and 2, each with ISTDs 1 and 2 and targets 3 and 4 on ISTD 1; compound c has area 100*c
+		/// and the calibration y = x.</summary>
 		static string MakeBatch()
 		{
 			var dir = Path.Combine(Path.GetTempPath(), "SuperCellMH.Tests", Guid.NewGuid().ToString("N"));
@@ -105,6 +106,8 @@ namespace SuperCellMH.Tests
 					Add(data.Tables["TargetCompound"], "BatchID,SampleID,CompoundID,PrimaryHitPeakID,ISTDCompoundID",
 						(short)1, sample, compound, (short)0, compound > 2 ? (short)1 : DBNull.Value);
 					Add(data.Tables["Peak"], "BatchID,SampleID,CompoundID,PeakID,Area", (short)1, sample, compound, (short)0, 100.0 * compound);
+					foreach (var level in new[] { 1.0, 2.0 })
+						Add(data.Tables["Calibration"], "BatchID,SampleID,CompoundID,LevelName,LevelConcentration,LevelResponse,LevelEnable", (short)1, sample, compound, "L" + level, level, level, true);
 				}
 			}
 			data.SaveBatchTable(dir, File);
@@ -198,7 +201,7 @@ namespace SuperCellMH.Tests
 				Exec(host.AddIn.Service, "SUBSTITUTE_ISTD 1,2");
 				Assert.Equal(4, host.Data.Tables["TargetCompound"].Select("ISTDCompoundID=2").Length);
 				Assert.Empty(host.Data.Tables["TargetCompound"].Select("ISTDCompoundID=1"));
-				Assert.Equal(1.5, host.Data.Tables["Peak"].Rows.Find(new object[] { (short)1, (short)2, (short)3, (short)0 })["TargetResponse"]);
+				Assert.Equal(1.5, host.Data.Tables["Peak"].Rows.Find(new object[] { (short)1, (short)2, (short)3, (short)0 })["CalculatedConcentration"]);
 				Assert.True(host._AppCommandContext.IsBatchDirty);
 				Assert.Empty(superCell.Commands);
 
