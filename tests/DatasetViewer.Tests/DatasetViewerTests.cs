@@ -83,6 +83,22 @@ namespace DatasetViewer.Tests
 			Assert.Equal("FK_Batch_Peak", ds.Relations[0].RelationName);
 		}
 
+		// A value of another type, in the DataSet's own properties or in a table's, stops the read.
+		[Fact]
+		public void ReadBinaryRefusesTypesThatADataSetDoesNotHold()
+		{
+			foreach (var properties in new Func<DataSet, PropertyCollection>[] { d => d.ExtendedProperties, d => d.Tables[0].ExtendedProperties })
+			{
+				var ds = MakeDataSet();
+				properties(ds)["Origin"] = new Uri("file:///data");
+				var stream = new MemoryStream();
+				ds.WriteBinary(stream);
+				stream.Position = 0;
+				var error = Assert.ThrowsAny<Exception>(() => MyDataSet.ReadBinary(stream));
+				Assert.Contains("does not hold System.Uri", error.ToString());
+			}
+		}
+
 		[Fact]
 		public void WriteAsZipStoresDatasetBinPart()
 		{

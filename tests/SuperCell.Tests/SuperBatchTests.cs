@@ -200,6 +200,17 @@ namespace SuperCell.Tests
 		}
 
 		[Fact]
+		public void OpenRefusesASuperBatchHoldingOtherTypes()
+		{
+			Open();
+			var file = Path.Combine(_root, "super.zip");
+			Reopen(file);
+			Set.TableSuperBatchInfo.ExtendedProperties["Origin"] = new Uri("file:///data");
+			_form.SaveSuperBatch(file);
+			Assert.Contains("does not hold System.Uri", Assert.ThrowsAny<Exception>(() => _form.OpenSuperBatch(file)).ToString());
+		}
+
+		[Fact]
 		public void OpenUpgradesTheOlderFromLimsLayout()
 		{
 			_form = new MainForm(new string[0]);

@@ -10,7 +10,7 @@ namespace System.Data
 	{
 		public static DataSet ReadBinary(Stream stream)
 		{
-			var formatter = new BinaryFormatter();
+			var formatter = new BinaryFormatter { Binder = new DataSetBinder() };
 			var ds = (DataSet)formatter.Deserialize(stream);
 			return ds;
 		}

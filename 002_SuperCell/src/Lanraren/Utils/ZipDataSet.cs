@@ -20,7 +20,7 @@ namespace Lanraren.Utils
         }
         static private DataSet ReadBinary(Stream stream)
         {
-            var formatter = new BinaryFormatter();
+            var formatter = new BinaryFormatter { Binder = new DataSetBinder() };
             return (DataSet)formatter.Deserialize(stream);
         }
         static public void WriteAsZip(this DataSet dataset, string filename)
