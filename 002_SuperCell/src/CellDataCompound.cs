@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using SourceGrid.Cells.Controllers;
@@ -104,8 +105,8 @@ namespace SuperCell
 
 					// Sign and magnitude are separate tokens, so they are concatenated before
 					// parsing.
-					a = Double.Parse(src[3] + src[4]);
-					b = Double.Parse(src[2]);
+					a = Double.Parse(src[3] + src[4], CultureInfo.InvariantCulture);
+					b = Double.Parse(src[2], CultureInfo.InvariantCulture);
 					c = 0;
 					return;
 
@@ -113,9 +114,9 @@ namespace SuperCell
 					if (src.Length < 15)
 						return;
 
-					a = Double.Parse(src[9] + src[10]);
-					b = Double.Parse(src[4] + src[5]);
-					c = Double.Parse(src[3]);
+					a = Double.Parse(src[9] + src[10], CultureInfo.InvariantCulture);
+					b = Double.Parse(src[4] + src[5], CultureInfo.InvariantCulture);
+					c = Double.Parse(src[3], CultureInfo.InvariantCulture);
 					return;
 
 				case "fitQuadratic":
@@ -124,13 +125,13 @@ namespace SuperCell
 					if (src.Length < 6 || src[5] != "^")
 						return;
 
-					a = Double.Parse(src[2]);
-					b = Double.Parse(src[7] + src[8]);
+					a = Double.Parse(src[2], CultureInfo.InvariantCulture);
+					b = src.Length > 8 ? Double.Parse(src[7] + src[8], CultureInfo.InvariantCulture) : 0;
 					c = 0;		// power 2
 					if (src.Length <= 11)
 						return;
 
-					c	= Double.Parse(src[11] + src[12]);	// power 1
+					c	= Double.Parse(src[11] + src[12], CultureInfo.InvariantCulture);	// power 1
 					return;
 
 				case "fitLinear":
@@ -140,10 +141,10 @@ namespace SuperCell
 					if (src.Length > 5 && src[5] == "^")
 						return;
 
-					a	= Double.Parse(src[2]);
+					a	= Double.Parse(src[2], CultureInfo.InvariantCulture);
 					b	= 0;
 					if (src.Length > 6)
-						b	= Double.Parse(src[5] + src[6]);
+						b	= Double.Parse(src[5] + src[6], CultureInfo.InvariantCulture);
 					return;
 			}
 		}
@@ -253,6 +254,7 @@ namespace SuperCell
 
 			iSignal					= 0;
 			ValueIsByCurve[iSignal]	= true;
+			HasConcentratiobByCurve[iSignal]	= true;
 			CurveFit[iSignal]		= (string)TargetCompoundRow["CurveFit"];
 			CurveFitOrigin[iSignal]		= (string)TargetCompoundRow["CurveFitOrigin"];
 			// Comma decimal separators are turned into dots so parsing does not depend on the
@@ -361,6 +363,7 @@ namespace SuperCell
 							break;
 
 						case "fitFirstOrderLog":
+							concByRatio		= Math.Exp((Math.Log(resp) - B[0]) / A[0]);
 							break;
 					}
 					switch (CurveFit[iSignal])
@@ -382,6 +385,7 @@ namespace SuperCell
 							break;
 
 						case "fitFirstOrderLog":
+							concByCurve		= Math.Exp((Math.Log(respQualifier) - B[iSignal]) / A[iSignal]);
 							break;
 					}
 					if(resp > 0 && Double.IsNaN(concByRatio))

@@ -136,6 +136,32 @@ namespace SuperCell.Tests
 			Assert.Equal(1.0 + 1.5, Result(3).Result, 6);
 		}
 
+		// Anthracene's first qualifier in 1001 (column 5): response 6.4 relative to the ISTD, read off the
+		// target's curve in any culture; a target with a response but no concentration is infinite.
+		[Fact]
+		public void CurveFormulasGiveQualifierConcentrations()
+		{
+			Open();
+			var thread = System.Threading.Thread.CurrentThread;
+			var culture = thread.CurrentCulture;
+			thread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try { _form.ShowSample("1001"); }
+			finally { thread.CurrentCulture = culture; }
+			Assert.Equal(12.8, (double)Grid[2, 5].Value, 6);
+
+			foreach (var (fit, formula, conc) in new[] { ("fitQuadratic", "y = 0.5 * x ^ 2", Math.Sqrt(12.8)), ("fitFirstOrderLog", "y = 0 + 1 * ln x", 6.4) })
+			{
+				foreach (var row in Set.TableTargetCompound.Select("CompoundName='Anthracene'"))
+					(row["CurveFit"], row["CurveFitFormula"]) = (fit, formula);
+				_form.ShowSample("1001");
+				Assert.Equal(conc, (double)Grid[2, 5].Value, 6);
+			}
+
+			((CellPeak)Grid[3, 4]).DataCompoundCell.PeakRow["CalculatedConcentration"] = DBNull.Value;
+			_form.ShowSample("1001");
+			Assert.Equal("∞", Grid[3, 4].Value);
+		}
+
 		[Fact]
 		public void AcceptingAndRejectingPeaksChangesDecidedPeakAndResult()
 		{
