@@ -65,7 +65,7 @@ namespace SuperCell
                     this.QBatchRow = cs[0];
                     string compoundSet = (string)QBatchRow["CompoundSet"];
                     this.CompoundSet = SuperDataSet.superDataSet.SuperCategory.CompoundSets.IndexOf(compoundSet);
-                    this.BatchRow = SuperDataSet.superDataSet.TableBatch.Select(String.Format("DataFileName='{0}'", this.QBatchRow["DataFileName"]))[0];
+                    this.BatchRow = SuperDataSet.superDataSet.TableBatch.Select(String.Format("DataFileName='{0}'", ((string)this.QBatchRow["DataFileName"]).Replace("'", "''")))[0];
                     this.BatchId = (short)BatchRow["BatchID"];
                     this.SampleId = (short)BatchRow["SampleID"];
                     DataRow[] batchInfos = SuperDataSet.superDataSet.TableSuperBatchInfo.Select(String.Format("BatchID={0}", BatchId));

@@ -6,10 +6,10 @@ namespace SuperCell
     {
         public static Color ContrastColor(this Color color)
         {
-            // Weighted brightness. Yellow (255,255,0) gives 586.5, so black. Red gives 255, so
-            // white.
+            // Weighted brightness. Yellow (255,255,0) gives 586.5, so black. Red gives 255 and
+            // black 0, so white.
             double value = color.B * 0.8 + color.R * 1.0 + color.G * 1.3;
-            if (value < 1.0 || value > 500)
+            if (value > 500)
                 return Color.Black;
             return Color.White;
         }

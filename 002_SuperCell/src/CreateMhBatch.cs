@@ -121,12 +121,13 @@ QuantSaveBatchTable(0);
             proc.EnableRaisingEvents = true;
             proc.Exited += (sender, e) =>
             {
-                CreateMhBatch.Count--;
+                Interlocked.Decrement(ref CreateMhBatch.Count);
+                proc.Dispose();
             };
 
             proc.Start();
             // Counted only after Start returns, so a failed start leaves Count unchanged.
-            Count++;
+            Interlocked.Increment(ref Count);
         }
     }
 }

@@ -233,6 +233,10 @@ namespace SuperCell
                         {
                             createDate = File.GetLastWriteTime(Path.Combine(dataFile, "AcqData", "msscan.bin"));
                         }
+                        if (createDate < new DateTime(1900, 1, 1))
+                        {
+                            createDate = Directory.GetCreationTime(dataFile);
+                        }
                     }
                     catch
                     {

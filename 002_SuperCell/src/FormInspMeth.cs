@@ -14,6 +14,7 @@ namespace SuperCell
         private void BtOK_Click(object sender, EventArgs e)
         {
             // OK replaces the map file with the whole dataset, including the grid edits.
+            dgvInspMeth.EndEdit();
             inspectionMethodDataSet.Methods.Clear();
             foreach (DataGridViewRow row in dgvInspMeth.Rows)
                 if (!row.IsNewRow)

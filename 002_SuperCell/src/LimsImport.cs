@@ -108,7 +108,7 @@ namespace SuperCell
                         continue;
                     }
                 }
-                SuperDataSet.AddAuditTrail("LimsImport", "Missing: " + limsFileFound);
+                SuperDataSet.AddAuditTrail("LimsImport", "Missing: " + samplenumber);
                 MessageBox.Show(MainForm.Mainform, "Missing LIMS file for sample\r\n'" + samplenumber + "'.", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }

@@ -67,7 +67,7 @@ namespace SuperCell
                 _xl.Cursor = XlMousePointer.xlWait;
 
                 var wbs = _xl.Workbooks;
-                var wss = _xl.Worksheets;
+                Sheets wss = null;
                 // The workbook opened by the dialog is taken to be the last one in the collection.
                 var wb = wbs[_xl.Workbooks.Count]; // or wb.Sheets dont matter
                 Worksheet erws = null;
@@ -188,7 +188,7 @@ namespace SuperCell
             } catch (Exception)
             {
                 // Search for last non-empty cell in row #1 (指定文字 and 項目名), then append an additional column right of the last non-empty cell (from 【段階的評価】).
-                dynamic col = ws.Cells.Find("*", ws.Cells[1, 1], Type.Missing, Type.Missing, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious).Column;
+                dynamic col = (ws.Rows[1, Type.Missing] as Range).Find("*", ws.Cells[1, 1], Type.Missing, Type.Missing, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious).Column;
                 int addAfter = col + 1;
                 var newCell = ws.Cells[1, addAfter] as Range;
                 // ReSharper disable once PossibleNullReferenceException
@@ -216,13 +216,15 @@ namespace SuperCell
                     // at position 3 give row 12.
                     int xrow = drow - 1 + Convert.ToInt32(xl.WorksheetFunction.Match(sampleNumber, ws.Cells.Range[ws.Cells[drow, (int)HeaderColumns.SampleNumber], ws.Cells[ws.UsedRange.Rows.Count, (int)HeaderColumns.SampleNumber]], 0));
                     // The row found may belong to a later product with the same sample number, so
-                    // it is cleared only when its product code equals this one; either way it
-                    // becomes the target row.
+                    // it is cleared and reused only when its product code equals this one; else the
+                    // catch below appends a new row.
                     if (productCode == (string)(ws.Cells[xrow, (int)HeaderColumns.ProductCode] as Range).Text)
                     {
                         // Clear results on row if already added only if Product Code the same as potential matched Previous Sample Number.
                         (ws.Rows[xrow, Type.Missing] as Range).ClearContents();
                     }
+                    else
+                        throw new InvalidOperationException("The sample number is another product's.");
                     drow = xrow;
                 }
                 catch (Exception)

@@ -560,11 +560,10 @@ namespace SuperCell
                 var compound = "";
                 if (!row.IsNull("CompoundName"))
                     compound = (string)row["CompoundName"];
-                // A null CompoundGroup only matches when result is null, and result is never null
-                // here. So rows with a null group match nothing, and their Count is 0.
+                // A null CompoundGroup is the empty ResultCode that MergeSuperCompound gives it.
                 var targets = TableTargetCompound.Rows.Cast<QuantitationDataSet.TargetCompoundRow>()
-                        .Where(tc => (tc.IsCompoundGroupNull() ? null : tc.CompoundGroup) == result && tc.CompoundName == compound)
-                        .OrderBy(tc => tc.CompoundGroup)
+                        .Where(tc => (tc.IsCompoundGroupNull() ? "" : tc.CompoundGroup) == result && tc.CompoundName == compound)
+                        .OrderBy(tc => tc.IsCompoundGroupNull() ? "" : tc.CompoundGroup)
                         .ThenBy(tc => tc.CompoundName)
                         .ToArray();
 
@@ -578,11 +577,10 @@ namespace SuperCell
                     // is none, indexing [0] throws.
                     DataRow drBatchTable = TableBatch.Select($"BatchID={batchID} AND SampleID={sampleID}")[0];
                     string dataFileName = (string)drBatchTable["DataFileName"];
-                    DataRow[] drSuperBatchTable = (DataRow[])TableSuperBatch.Select("DataFileName='" + dataFileName.Replace("'", "''") + "'");
+                    DataRow[] drSuperBatchTable = (DataRow[])TableSuperBatch.Select("DataFileName='" + dataFileName.Replace("'", "''") + "' AND SampleNumber IS NOT NULL");
+                    // Rows whose file name failed to parse have null fields and are left out.
                     foreach (DataRow drSuperBatch in drSuperBatchTable)
                     {
-                        // The casts here throw on rows whose file name failed to parse, because
-                        // those fields are null.
                         string separation = (string)drSuperBatch["Separation"];
                         string compoundSet = (string)drSuperBatch["CompoundSet"];
                         int j = 0;
@@ -685,7 +683,8 @@ namespace SuperCell
         {
             SuperCategory = new SuperCategory();
 
-            foreach (DataRow row in TableSuperBatch.Select())
+            // Rows whose file name failed to parse have null fields and are left out.
+            foreach (DataRow row in TableSuperBatch.Select("SampleNumber IS NOT NULL"))
             {
                 var compoundset = (string)row["CompoundSet"];
                 if (!SuperCategory.CompoundSets.Contains(compoundset))

@@ -457,7 +457,7 @@ namespace SuperCell {
 			var sampleNumber = SuperDataSet.SuperSelection.GetSampleNumber();
 			foreach (DataRow row in SuperDataSet.TableSuperBatch.Select("SampleNumber='" + sampleNumber + "'")) {
 				var datafileName = (string)row["DataFileName"];
-				foreach (DataRow batchRow in SuperDataSet.TableBatch.Select("DataFileName='" + datafileName + "'")) {
+				foreach (DataRow batchRow in SuperDataSet.TableBatch.Select("DataFileName='" + datafileName.Replace("'", "''") + "'")) {
 					s = 0;
 					cell = worksheet.Rows[r].Cells[s++];
 					cell.Value = (string)batchRow["DataFileName"];
@@ -701,9 +701,10 @@ namespace SuperCell {
 					foreach (var separationCompound in separationCompounds) {
 						var aBatchRow = separationCompound.First();
 						var DataFileName = aBatchRow["DataFileName"];
-						var batchRow = this.SuperDataSet.TableBatch.Select(string.Format("DataFileName='{0}'", DataFileName)).FirstOrDefault();
-						// Missing batch rows give -1 as their ID; GetChildRows on the next line is
-						// still called on the possibly null row.
+						var batchRow = this.SuperDataSet.TableBatch.Select(string.Format("DataFileName='{0}'", ((string)DataFileName).Replace("'", "''"))).FirstOrDefault();
+						// A data file without a batch row has no compounds to list.
+						if (batchRow == null)
+							continue;
 						var sampleID = (Int16?)(batchRow?["SampleID"] ?? -1);
 						var batchID = (Int16?)(batchRow?["BatchID"] ?? -1);
 
@@ -788,7 +789,10 @@ namespace SuperCell {
 							var sampleID = (Int16?)(((DataRow)batchRow2)?["SampleID"] ?? -1);
 							var batchID = (Int16?)(((DataRow)batchRow2)?["BatchID"] ?? -1);
 
-							var targetCompoundRow = this.SuperDataSet.TableTargetCompound.Rows.Cast<QuantitationDataSet.TargetCompoundRow>().FirstOrDefault(tc => tc.SampleID == sampleID && tc.CompoundName == istdName);
+							var targetCompoundRow = this.SuperDataSet.TableTargetCompound.Rows.Cast<QuantitationDataSet.TargetCompoundRow>().FirstOrDefault(tc => tc.BatchID == batchID && tc.SampleID == sampleID && tc.CompoundName == istdName);
+							// An internal standard of another sample's batch has no row here.
+							if (targetCompoundRow == null)
+								continue;
 							var targetCompoundID = (Int16?)(((DataRow)targetCompoundRow)?["CompoundID"] ?? -1);
 							// Only signal 0 of each internal standard is looked up for the area.
 							var signal = (Int16)0;

@@ -59,6 +59,7 @@ public class ViewCompound : QView
                     ,   font.Size / SZ.Width * area.Width
                     ,   font.Style);
                 graphics.Graphics.DrawString( _cell.CompoundName, font, Brushblack, x, y );
+                font.Dispose();
             }
             else graphics.Graphics.DrawString( _cell.CompoundName, font, Brushblack, x, y );
             y += 15;
@@ -66,14 +67,14 @@ public class ViewCompound : QView
             S = _cell.State < 0 ? "●" : "";
             graphics.Graphics.DrawString( S, Fontboldlarger, Brushred, x, y + 10 );
             S  = string.Format( "{0:0.0}", _cell.Result );
-            SZ = graphics.Graphics.MeasureString( S, Fontbold );
+            SZ = graphics.Graphics.MeasureString( S, Fontlarge );
             graphics.Graphics.DrawString( S, Fontlarge, Brushblue, area.Right - SZ.Width - 5, y );
             y += 15;
             x = area.X;
             graphics.Graphics.DrawString( _cell.Comment, this.font, Brushblack, x, y );
             // ReportedResultSmaller adds a "<" prefix, so 0.5 shows as "<0.5".
             S  = string.Format( "{0}{1:0.0}", _cell.ReportedResultSmaller ? "<" : "", _cell.ReportedResult );
-            SZ = graphics.Graphics.MeasureString( S, Fontbold );
+            SZ = graphics.Graphics.MeasureString( S, Fontlarge );
             graphics.Graphics.DrawString( S, Fontlarge, Brushblack, area.Right - SZ.Width - 5, y );
             // The inflate widens the fill to cover the 2 px padding. The fill is drawn last, over
             // the text.

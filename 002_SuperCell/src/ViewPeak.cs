@@ -85,7 +85,7 @@ public class ViewPeak : QView
                     else
                     {
                         S = String.Format("{0:0.0}", _cell.DataCompoundCell.Values[_cell.Signal]);
-                        SizeF SZ = graphics.Graphics.MeasureString(S, Fontbold);
+                        SizeF SZ = graphics.Graphics.MeasureString(S, Fontboldlarge);
                         graphics.Graphics.DrawString(S, Fontboldlarge, Brushblue, area.Right - SZ.Width - 5, y);
                     }
 
@@ -113,7 +113,7 @@ public class ViewPeak : QView
                     // If the formatted transition has no ">", it gets an "M " prefix. A number
                     // formats as, for example, "M 123.4", while a string passes through unchanged.
                     if (!S.Contains(">")) S = "M " + S;
-                    SZ2 = graphics.Graphics.MeasureString(S, Fontbold);
+                    SZ2 = graphics.Graphics.MeasureString(S, font);
                     graphics.Graphics.DrawString(S, font, Brushblack, area.Right - SZ2.Width - 2, y);
                     y += 15;
 

@@ -145,6 +145,25 @@ namespace SuperCell.Tests
 			Assert.Equal(new[] { "L1", "L20", "L5" }, new[] { 4, 7, 10 }.Select(c => calibration.Cell(1, c).GetString()));
 			Assert.Equal(new object[] { "QC3-SS1", "Anthracene", "D", 1.0, 150.0 + 1, 0.5 },
 				new[] { 1, 2, 3 }.Select(c => (object)calibration.Cell(4, c).GetString()).Concat(new[] { 4, 5, 6 }.Select(c => (object)calibration.Cell(4, c).GetDouble())));
+
+			// Sample 1003's only data file has an apostrophe, and its batch another ISTD: the Ions sheet lists
+			// that ISTD of that batch alone.
+			_form.AddBatches(new[] { TestBatches.Write(_root, "QC5_SS1", new TestBatches.Peak("QC5_SS1_1003'a", "BbF (1)", 2)) });
+			SuperDataSet.superDataSet.TableTargetCompound.Select("BatchID=2 AND CompoundType='ISTD'").Single()["CompoundName"] = "d12-Chrysene (C)";
+			_form.ShowSample("1003");
+			file = Path.Combine(_root, "1003.xlsx");
+			Menu("&File", "Export to E&xcel...", dialog =>
+			{
+				dialog.Controls.OfType<ComboBox>().Single(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = file;
+				Click(dialog, "Save");
+			});
+			using var book1003 = new XLWorkbook(file);
+			Assert.Equal("QC5_SS1_1003'a.D", book1003.Worksheet("Files").Cell(2, 1).GetString());
+			Assert.Equal(new[] { "QC5-SS1|d12-Chrysene (C)|", "QC5-SS1|BbF (1)|C" },
+				new[] { 3, 4 }.Select(r => string.Join("|", new[] { 1, 2, 3 }.Select(c => book1003.Worksheet("Calibration").Cell(r, c).GetString()))));
+			var ions = book1003.Worksheet("Ions");
+			Assert.Equal("d12-Chrysene (C) QC5 1000", string.Join(" ", new[] { 1, 4, 6 }.Select(c => ions.Cell(3, c).GetString())));
+			Assert.DoesNotContain("d10-Anthracene (D)", ions.Column(1).CellsUsed().Select(c => c.GetString()));
 		}
 
 		[Fact]
@@ -187,10 +206,14 @@ namespace SuperCell.Tests
 				var grid = Find<DataGridView>(dialog, "dgvInspMeth");
 				Assert.Equal("GC1", grid.Rows[0].Cells[0].Value);
 				grid.Rows[0].Cells[1].Value = "SS2";
+				// OK right after typing, with the cell still in edit.
+				grid.CurrentCell = grid.Rows[0].Cells[0];
+				grid.BeginEdit(true);
+				grid.EditingControl.Text = "GC3";
 				Click(dialog, "OK");
 			});
 			new SuperDataSet();
-			Assert.Equal(new[] { "GC1 SS2" }, SuperDataSet.inspectionMethodDataSet.Methods.Rows.Cast<InspectionMethodDataSet.MethodsRow>().Select(r => r.InspectionMethod + " " + r.MethodCode));
+			Assert.Equal(new[] { "GC3 SS2" }, SuperDataSet.inspectionMethodDataSet.Methods.Rows.Cast<InspectionMethodDataSet.MethodsRow>().Select(r => r.InspectionMethod + " " + r.MethodCode));
 		}
 	}
 }

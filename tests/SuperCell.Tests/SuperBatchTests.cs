@@ -162,6 +162,30 @@ namespace SuperCell.Tests
 			Assert.Equal("∞", Grid[3, 4].Value);
 		}
 
+		// Sample 1003's data file has an apostrophe, Blank's name does not parse (a message says so), and
+		// Anthracene loses its group: it is counted under the empty result code.
+		[Fact]
+		public void UnusualNamesAndGroupsAreCountedAndShown()
+		{
+			Open();
+			foreach (var row in Set.TableTargetCompound.Select("CompoundName='Anthracene'"))
+				row["CompoundGroup"] = DBNull.Value;
+			using (var timer = new Timer { Interval = 50 })
+			{
+				timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal)?.Close();
+				timer.Start();
+				_form.AddBatches(new[] { TestBatches.Write(_root, "QC5_SS1", new TestBatches.Peak("Blank", "BbF (1)", 1), new TestBatches.Peak("QC5_SS1_1003'a", "BbF (1)", 2)) });
+			}
+			Assert.Equal(new[] { "1001", "1002", "1003" }, Set.SuperCategory.SampleNumbers);
+			var anthracene = Set.TableSuperCompound.Rows.Find(new[] { "", "Anthracene" });
+			Assert.Equal((3, "1001 1002", "QC3"), ((int)anthracene["Count"], anthracene["SampleNumbers"], anthracene["Separations"]));
+			Assert.Equal("1001 1002 1003", Set.TableSuperCompound.Rows.Find(new[] { "BF", "BbF (1)" })["SampleNumbers"]);
+
+			_form.ShowSample("1003");
+			var cells = Enumerable.Range(0, Grid.RowsCount).SelectMany(r => Enumerable.Range(0, Grid.ColumnsCount).Select(c => Grid[r, c]));
+			Assert.Equal(2.0, cells.OfType<CellPeak>().Single(p => p.DataCompoundCell.DataFileName == "QC5_SS1_1003'a.D").Value);
+		}
+
 		[Fact]
 		public void AcceptingAndRejectingPeaksChangesDecidedPeakAndResult()
 		{

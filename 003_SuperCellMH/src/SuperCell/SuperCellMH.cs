@@ -14,13 +14,13 @@ namespace SuperCell
     public static class MyUtils
     {
         /// <summary>
-        /// Encodes with the ISO-8859-8 code page and decodes the bytes as UTF-8. Characters the
+        /// Encodes with the ISO-8859-8 code page and decodes the bytes with it. Characters the
         /// code page cannot map become replacement bytes, so the result may differ from the input.
         /// </summary>
         public static string RemoveDiacritic(string text)
         {
             byte[] bytes = Encoding.GetEncoding("ISO-8859-8").GetBytes(text);
-            return Encoding.UTF8.GetString(bytes);
+            return Encoding.GetEncoding("ISO-8859-8").GetString(bytes);
         }
     }
 
