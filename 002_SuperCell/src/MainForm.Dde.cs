@@ -56,11 +56,12 @@ namespace SuperCell
 		}
 
 		/// <summary>
-		/// Executes the command in the host that has the cell's batch open; false when none has.
+		/// Executes the command in the host that has the cell's batch open; false when none has, or it
+		/// did not process the command.
 		/// </summary>
 		bool ExecMassHunter(CellSampleRoot cell, Func<string> command)
 		{
-			var client = new DdeClient("SuperCellMH " + MyUtils.RemoveDiacritic(BatchFile(cell)), "SYSTEM");
+			using var client = new DdeClient("SuperCellMH " + MyUtils.RemoveDiacritic(BatchFile(cell)), "SYSTEM");
 			try
 			{
 				client.Connect();
@@ -126,7 +127,7 @@ namespace SuperCell
 			dialog.CancelButton = cancel;
 			if (dialog.ShowDialog(this) == DialogResult.OK
 				&& !ExecMassHunter(cell, () => string.Format("SUBSTITUTE_ISTD {0},{1}", cell.IstdCompoundId, istds[combo.SelectedIndex]["CompoundID"])))
-				MessageBox.Show(this, "No quantitation program has the batch open.", Application.ProductName);
+				MessageBox.Show(this, "No quantitation program with the batch open substituted the ISTD.", Application.ProductName);
 		}
 
 		/// <summary>

@@ -81,7 +81,7 @@ namespace NDde.Server
     /// A DDE service. The hooks run on the thread that called Register, through its SynchronizationContext
     /// (on the listener's threads when it had none).
     /// </summary>
-    public class DdeServer
+    public class DdeServer : IDisposable
     {
         public sealed class ExecuteResult
         {
@@ -134,6 +134,8 @@ namespace NDde.Server
             _listener.Stop();
             _listener = null;
         }
+
+        public void Dispose() => Unregister();
 
         void Listen(TcpListener listener)
         {
@@ -206,7 +208,7 @@ namespace NDde.Server
 
 namespace NDde.Client
 {
-    public class DdeClient
+    public class DdeClient : IDisposable
     {
         const int ConnectTimeout = 10000;
         NDde.Channel _channel;
@@ -267,5 +269,7 @@ namespace NDde.Client
             _channel?.Dispose();
             _channel = null;
         }
+
+        public void Dispose() => Disconnect();
     }
 }

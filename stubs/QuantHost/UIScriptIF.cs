@@ -31,7 +31,7 @@ namespace Agilent.MassSpectrometry.DataAnalysis.Quantitative.UIScriptIF
 
     public interface IDataNavigator
     {
-        void NavigateCompound(short batchId, short sampleId);
+        void NavigateCompound(short batchId, short sampleId, short compoundId);
     }
 
     public interface IBatchDataSet

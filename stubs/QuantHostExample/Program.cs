@@ -31,7 +31,7 @@ namespace QuantHostExample
         }
     }
 
-    /// <summary>The main window: the open batch's target compounds, navigated to by sample; doubles as the chromatogram pane.</summary>
+    /// <summary>The main window: the open batch's target compounds, navigated to by compound; doubles as the chromatogram pane.</summary>
     class MainWindow : Form, IMainFrame, IChromSpecPane, IDataNavigator
     {
         readonly DataGridView _grid = new() { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false };
@@ -60,10 +60,11 @@ namespace QuantHostExample
 
         void ShowTitle() => Text = _batchFileName + (ManualIntegrateMode ? " - manual integration" : "");
 
-        public void NavigateCompound(short batchId, short sampleId)
+        public void NavigateCompound(short batchId, short sampleId, short compoundId)
         {
             foreach (DataGridViewRow row in _grid.Rows)
-                if (row.DataBoundItem is DataRowView view && (short)view["BatchID"] == batchId && (short)view["SampleID"] == sampleId)
+                if (row.DataBoundItem is DataRowView view && (short)view["BatchID"] == batchId && (short)view["SampleID"] == sampleId
+                    && (short)view["CompoundID"] == compoundId)
                 {
                     _grid.CurrentCell = row.Cells[0];
                     return;

@@ -96,7 +96,7 @@ namespace SuperCellMH.Tests
 		/// and the calibration y = x.</summary>
 		static string MakeBatch()
 		{
-			var dir = Path.Combine(Path.GetTempPath(), "SuperCellMH.Tests", Guid.NewGuid().ToString("N"));
+			var dir = Path.Combine(Path.GetTempPath(), "SuperCellMH.Tests", Guid.NewGuid().ToString("N") + " 25 °C");
 			var data = new BatchDataSet(new AppCommandContext());
 			for (short sample = 1; sample <= 2; sample++)
 			{
@@ -139,7 +139,7 @@ namespace SuperCellMH.Tests
 			public void CloseMainForm() => Close();
 			public bool ManualIntegrateMode { get; set; }
 			public void EnterManualIntegrationMode() => ManualIntegrateMode = true;
-			public void NavigateCompound(short batchId, short sampleId) => Navigated.Add(batchId + "," + sampleId);
+			public void NavigateCompound(short batchId, short sampleId, short compoundId) => Navigated.Add(batchId + "," + sampleId + "," + compoundId);
 			public DataSet Data => _AppCommandContext.BatchDataSet;
 		}
 
@@ -168,7 +168,7 @@ namespace SuperCellMH.Tests
 			using var host = new Host(MakeBatch());
 			host.ManualIntegrateMode = false;
 			Exec(host.AddIn.Service, "NAVIGATE 1,2,3");
-			Assert.Equal(new[] { "1,2" }, host.Navigated);
+			Assert.Equal(new[] { "1,2,3" }, host.Navigated);
 			Assert.True(host.ManualIntegrateMode);
 		});
 
@@ -260,8 +260,8 @@ namespace SuperCellMH.Tests
 			host._AppCommandContext.OpenBatch(second, File);
 			Assert.Equal("SuperCellMH " + Path.Combine(second, "QuantResults", File), host.AddIn.Service);
 			Assert.Throws<DdeException>(() => new DdeClient("SuperCellMH " + Path.Combine(first, "QuantResults", File), "SYSTEM").Connect());
-			Exec(host.AddIn.Service, "NAVIGATE 1,1,1");
-			Assert.Equal(new[] { "1,1" }, host.Navigated);
+			Exec(host.AddIn.Service, "NAVIGATE 1,1,2");
+			Assert.Equal(new[] { "1,1,2" }, host.Navigated);
 		});
 	}
 }

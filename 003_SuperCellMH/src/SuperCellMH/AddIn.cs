@@ -30,6 +30,7 @@ namespace SuperCellMH
 
         private bool _addInEnabled = true;
         public bool EventsEnabled = true;
+        private EventHandler _batchFileOpened, _batchFileSaved;
 
         public AddIn()
         {
@@ -65,7 +66,7 @@ namespace SuperCellMH
             RegisterDdeServer();
 
             // register event
-            IuiState._AppCommandContext.BatchFileOpened += (sender, e) =>
+            IuiState._AppCommandContext.BatchFileOpened += _batchFileOpened = (sender, e) =>
             {
                 // Manual integration mode may not be available when the batch opens. A failure
                 // here must not stop the DDE server from being re-registered for the new batch.
@@ -79,7 +80,7 @@ namespace SuperCellMH
                 RegisterDdeServer();
             };
 
-            IuiState._AppCommandContext.BatchFileSaved += (sender, e) =>
+            IuiState._AppCommandContext.BatchFileSaved += _batchFileSaved = (sender, e) =>
             {
                 // EventsEnabled lets callers silence the save notification. When it is false the
                 // DDE server is not re-registered either.
@@ -189,7 +190,7 @@ namespace SuperCellMH
                 // Connects to the companion tool's "SuperCell" service on the "SYSTEM" topic.
                 // Failures, such as the tool not running, are swallowed so a save never fails
                 // because of a notification.
-                var client = new NDde.Client.DdeClient("SuperCell", "SYSTEM");
+                using var client = new NDde.Client.DdeClient("SuperCell", "SYSTEM");
                 client.Connect();
                 try
                 {
@@ -214,6 +215,7 @@ namespace SuperCellMH
                 // service name is active at a time.
                 if (_ddeServer != null && _ddeServer.IsRegistered)
                     _ddeServer.Unregister();
+                _ddeServer?.Dispose();
 
                 var path = System.IO.Path.Combine(IuiState.BatchDirectory, "QuantResults", IuiState.BatchFileName);
                 // The companion tool finds this instance by the batch's results path under the
@@ -298,15 +300,14 @@ namespace SuperCellMH
                             if (param.Length != 3)
                                 break;
 
-                            // An unparsable value leaves the id at 0. compoundId is parsed but not
-                            // passed on.
+                            // An unparsable value leaves the id at 0.
                             short batchId, sampleId, compoundId;
                             short.TryParse(param[0], out batchId);
                             short.TryParse(param[1], out sampleId);
                             short.TryParse(param[2], out compoundId);
                             try
                             {
-                                _addIn.IuiState._DataNavigator.NavigateCompound(batchId, sampleId);
+                                _addIn.IuiState._DataNavigator.NavigateCompound(batchId, sampleId, compoundId);
                                 if (!_addIn.IuiState.ChromSpecPane.ManualIntegrateMode)
                                     _addIn.IuiState.ChromSpecPane.EnterManualIntegrationMode();
                             }
@@ -341,12 +342,13 @@ namespace SuperCellMH
 
                                 _addIn.SaveTimer.Start();
                             }
-                            catch { }
+                            catch { return ExecuteResult.NotProcessed; }
                         }
                         break;
                 }
 
-                // Always reports Processed, including for unknown verbs and failed commands.
+                // Reports Processed, also for unknown verbs and failed commands, except a failed
+                // ISTD substitution.
                 return ExecuteResult.Processed;
             }
 
@@ -375,6 +377,10 @@ namespace SuperCellMH
         public void Uninitialize(object state)
         {
             _addInEnabled = false;
+            IuiState._AppCommandContext.BatchFileOpened -= _batchFileOpened;
+            IuiState._AppCommandContext.BatchFileSaved -= _batchFileSaved;
+            _ddeServer?.Dispose();
+            SaveTimer?.Dispose();
         }
 
         public object Execute(params object[] parameters)

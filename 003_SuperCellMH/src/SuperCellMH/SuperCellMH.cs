@@ -113,7 +113,7 @@ namespace SuperCellMH
 
                         try
                         {
-                            _superCellMh.IuiState._DataNavigator.NavigateCompound(batchid, sampleid);
+                            _superCellMh.IuiState._DataNavigator.NavigateCompound(batchid, sampleid, compoundid);
                             if (_superCellMh.IuiState.ChromSpecPane.ManualIntegrateMode == false)
                                 _superCellMh.IuiState.ChromSpecPane.EnterManualIntegrationMode(); // start manual int
                         }
@@ -155,11 +155,12 @@ namespace SuperCellMH
                         }
                         catch
                         {
+                            return NDde.Server.DdeServer.ExecuteResult.NotProcessed;
                         }
                         break;
                 }
                 // Every command is reported as processed, including unknown names and commands
-                // whose work threw and was swallowed.
+                // whose work threw and was swallowed, except a failed ISTD substitution.
                 return NDde.Server.DdeServer.ExecuteResult.Processed;
             }
 
@@ -199,6 +200,7 @@ namespace SuperCellMH
         private bool _addInEnabled = true;
         public bool EventsEnabled = true;
         private MyDdeServer _ddeServer = null;
+        private EventHandler _batchFileOpened, _batchFileSaved;
 
         public IMainFrame _AnalysisForm;
         public IUIState IuiState;
@@ -236,7 +238,7 @@ namespace SuperCellMH
 
             // A newly opened batch has a new path, so the DDE service name is rebuilt. Manual
             // integration mode is also entered at once; a failure there is ignored.
-            IuiState._AppCommandContext.BatchFileOpened += delegate
+            IuiState._AppCommandContext.BatchFileOpened += _batchFileOpened = delegate
                 {
                     try
                     {
@@ -251,7 +253,7 @@ namespace SuperCellMH
 
             // After each save the service is re-registered and the companion tool is asked to
             // reload batches. Setting EventsEnabled to false suppresses both.
-            IuiState._AppCommandContext.BatchFileSaved += delegate
+            IuiState._AppCommandContext.BatchFileSaved += _batchFileSaved = delegate
                 {
                     if (EventsEnabled == false)
                         return;
@@ -352,7 +354,7 @@ namespace SuperCellMH
                 // Connects to service "SuperCell", topic "SYSTEM", and waits up to 3000 ms for the
                 // execute. Any failure, such as the tool not running, is ignored so that saving
                 // goes on.
-                NDde.Client.DdeClient client = new NDde.Client.DdeClient("SuperCell", "SYSTEM");
+                using NDde.Client.DdeClient client = new NDde.Client.DdeClient("SuperCell", "SYSTEM");
 
                 client.Connect();
                 try
@@ -382,6 +384,7 @@ namespace SuperCellMH
                 // stays registered at a time.
                 if (_ddeServer != null && _ddeServer.IsRegistered)
                     _ddeServer.Unregister();
+                _ddeServer?.Dispose();
 
                 string quantPath = Path.Combine(IuiState.BatchDirectory, "QuantResults",
                     IuiState.BatchFileName);
@@ -399,9 +402,13 @@ namespace SuperCellMH
 
         public void Uninitialize(object state)
         {
-            // Only the flag is cleared. A later Initialize runs the setup again and adds its event
-            // handlers once more.
+            // The event handlers, the DDE server and the timer go; a later Initialize sets them up
+            // again.
             _addInEnabled = false;
+            IuiState._AppCommandContext.BatchFileOpened -= _batchFileOpened;
+            IuiState._AppCommandContext.BatchFileSaved -= _batchFileSaved;
+            _ddeServer?.Dispose();
+            SaveTimer?.Dispose();
         }
 
         public object Execute(params object[] parameters)
