@@ -100,6 +100,7 @@ namespace SuperCell
 			switch (curveFit)
 			{
 				case "fitFirstOrderLog":
+					// y = b + a * log x
 					if (src.Length < 8)
 						return;
 
@@ -363,7 +364,7 @@ namespace SuperCell
 							break;
 
 						case "fitFirstOrderLog":
-							concByRatio		= Math.Exp((Math.Log(resp) - B[0]) / A[0]);
+							concByRatio		= Math.Exp((resp - B[0]) / A[0]);
 							break;
 					}
 					switch (CurveFit[iSignal])
@@ -385,7 +386,7 @@ namespace SuperCell
 							break;
 
 						case "fitFirstOrderLog":
-							concByCurve		= Math.Exp((Math.Log(respQualifier) - B[iSignal]) / A[iSignal]);
+							concByCurve		= Math.Exp((respQualifier - B[iSignal]) / A[iSignal]);
 							break;
 					}
 					if(resp > 0 && Double.IsNaN(concByRatio))

@@ -149,7 +149,7 @@ namespace SuperCell.Tests
 			finally { thread.CurrentCulture = culture; }
 			Assert.Equal(12.8, (double)Grid[2, 5].Value, 6);
 
-			foreach (var (fit, formula, conc) in new[] { ("fitQuadratic", "y = 0.5 * x ^ 2", Math.Sqrt(12.8)), ("fitFirstOrderLog", "y = 0 + 1 * ln x", 6.4) })
+			foreach (var (fit, formula, conc) in new[] { ("fitQuadratic", "y = 0.5 * x ^ 2", Math.Sqrt(12.8)), ("fitFirstOrderLog", "y = 4.4 + 2 * log x", Math.E) })
 			{
 				foreach (var row in Set.TableTargetCompound.Select("CompoundName='Anthracene'"))
 					(row["CurveFit"], row["CurveFitFormula"]) = (fit, formula);
