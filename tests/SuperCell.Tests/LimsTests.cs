@@ -124,13 +124,15 @@ namespace SuperCell.Tests
 		[Fact]
 		public void ExcelExportWritesFilesTableSummaryCalibrationAndIons()
 		{
-			Open();
-			var file = Path.Combine(_root, "1001.xlsx");
-			Menu("&File", "Export to E&xcel...", dialog =>
+			// Exports the shown sample through the File menu's save dialog.
+			void Export(string name) => Menu("&File", "Export to E&xcel...", dialog =>
 			{
-				dialog.Controls.OfType<ComboBox>().Single(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = file;
+				dialog.Controls.OfType<ComboBox>().Single(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = name;
 				Click(dialog, "Save");
 			});
+			Open();
+			var file = Path.Combine(_root, "1001.xlsx");
+			Export(file);
 			using var book = new XLWorkbook(file);
 			Assert.Equal(new[] { "Files", "Table", "Summary", "Calibration", "Ions" }, book.Worksheets.Select(w => w.Name));
 			Assert.Equal(new[] { "QC3_SS1_1001.D", "QC3_SS1_1001_10.D", "QC4_SS1_1001.D" }, book.Worksheet("Files").Column(1).CellsUsed().Skip(1).Select(c => c.GetString()).OrderBy(n => n));
@@ -152,11 +154,7 @@ namespace SuperCell.Tests
 			SuperDataSet.superDataSet.TableTargetCompound.Select("BatchID=2 AND CompoundType='ISTD'").Single()["CompoundName"] = "d12-Chrysene (C)";
 			_form.ShowSample("1003");
 			file = Path.Combine(_root, "1003.xlsx");
-			Menu("&File", "Export to E&xcel...", dialog =>
-			{
-				dialog.Controls.OfType<ComboBox>().Single(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = file;
-				Click(dialog, "Save");
-			});
+			Export(file);
 			using var book1003 = new XLWorkbook(file);
 			Assert.Equal("QC5_SS1_1003'a.D", book1003.Worksheet("Files").Cell(2, 1).GetString());
 			Assert.Equal(new[] { "QC5-SS1|d12-Chrysene (C)|", "QC5-SS1|BbF (1)|C" },
