@@ -34,7 +34,7 @@ namespace SuperCell
 		public double[] Concentration;
 		public double[] ConcentrationByRatio;
 		public double[] ConcentrationByCurve;
-		public bool[] HasConcentratiobByCurve;
+		public bool[] HasConcentrationByCurve;
 		public double[] FinalConcentration;
 		public double[] FinalConcentrationByRatio;
 		public double[] FinalConcentrationByCurve;
@@ -222,7 +222,7 @@ namespace SuperCell
 			ConcentrationByRatio		= new double[NSignal];
 			FinalConcentrationByRatio	= new double[NSignal];
 			ConcentrationByCurve		= new double[NSignal];
-			HasConcentratiobByCurve		= new bool[NSignal];
+			HasConcentrationByCurve		= new bool[NSignal];
 			FinalConcentrationByCurve	= new double[NSignal];
 			SignalName				= new double[NSignal];
 			Transition				= new string[NSignal];
@@ -255,7 +255,7 @@ namespace SuperCell
 
 			iSignal					= 0;
 			ValueIsByCurve[iSignal]	= true;
-			HasConcentratiobByCurve[iSignal]	= true;
+			HasConcentrationByCurve[iSignal]	= true;
 			CurveFit[iSignal]		= (string)TargetCompoundRow["CurveFit"];
 			CurveFitOrigin[iSignal]		= (string)TargetCompoundRow["CurveFitOrigin"];
 			// Comma decimal separators are turned into dots so parsing does not depend on the
@@ -306,12 +306,12 @@ namespace SuperCell
 					&& tc.CompoundName == string.Format("{0} Q{1}", TargetCompoundRow["CompoundName"], iSignal)).ToArray();
 				if(CompoundQualifierRows.Length < 1)
 				{
-					HasConcentratiobByCurve[iSignal]	= false;
+					HasConcentrationByCurve[iSignal]	= false;
 					CurveFit[iSignal]	= (string)TargetCompoundRow["CurveFit"];
 				}
 				else
 				{
-					HasConcentratiobByCurve[iSignal]	= true;
+					HasConcentrationByCurve[iSignal]	= true;
 					ValueIsByCurve[iSignal]		= Settings1.Default.QualiferCurve;
 					QuantitationDataSet.TargetCompoundRow compoundQualifierRow	= CompoundQualifierRows[0];
 					CurveFit[iSignal]			= (string)compoundQualifierRow["CurveFit"];
@@ -470,7 +470,7 @@ namespace SuperCell
 				if (Double.IsInfinity(ConcentrationByCurve[i]) || Double.IsNaN(ConcentrationByCurve[i]) && Double.IsInfinity(ConcentrationByCurve[0]))
 				{
 					ValidResponseByCurve[i]	= false;
-					ValuesByCurve[i]			= HasConcentratiobByCurve[i] ? "∞" : "n/a";
+					ValuesByCurve[i]			= HasConcentrationByCurve[i] ? "∞" : "n/a";
 				}
 				else
 				{

@@ -42,7 +42,7 @@ namespace SuperCell
             get { return FUnitScaledSpecificationLimit; }
             set { FUnitScaledSpecificationLimit = value; }
         }
-        public double SpecificationLimit { get { return GetGenericScalledValue(FUnitScaledSpecificationLimit, Unit); } }
+        public double SpecificationLimit { get { return GetGenericScaledValue(FUnitScaledSpecificationLimit, Unit); } }
 
         public string ResultSmallerPrefix
         {
@@ -55,7 +55,7 @@ namespace SuperCell
             return value / (unit.Contains("%") ? 10000 : 1);
         }
 
-        public double GetGenericScalledValue(double value, string unit)
+        public double GetGenericScaledValue(double value, string unit)
         {
             return value * (unit.Contains("%") ? 10000 : 1);
         }
@@ -241,7 +241,7 @@ namespace SuperCell
                 {
                 	unit = (string)r["Unit"];
                 	var sl = (double)r["SpecificationLimit"];
-                	var sgl =  GetGenericScalledValue(sl,unit);
+                	var sgl =  GetGenericScaledValue(sl,unit);
                 	if (sgl < ab)
                 	{
                 		ab = sgl;
