@@ -170,10 +170,10 @@ namespace SuperCell
 				UserAnnotation			= string.Format("{0}", TargetCompoundRow["UserAnnotation"]);
 			}
 
-			DataRow[] PeakQualifierRows	= SuperDataSet.superDataSet.TableTargetQualifier.Select(string.Format("BatchID={0} AND SampleID={1} AND CompoundID={2}", BatchId, SampleId, CompoundId), "QualifierID");
+			DataRow[] TargetQualifierRows	= SuperDataSet.superDataSet.TableTargetQualifier.Select(string.Format("BatchID={0} AND SampleID={1} AND CompoundID={2}", BatchId, SampleId, CompoundId), "QualifierID");
 			// Signal 0 is the target compound itself and signals 1..N are its qualifiers in
 			// QualifierID order, so NSignal is qualifiers plus one.
-			NSignal						= PeakQualifierRows.Length + 1;
+			NSignal						= TargetQualifierRows.Length + 1;
 
 			ValuesByRatio				= new object[NSignal];
 			ValuesByCurve				= new object[NSignal];
@@ -289,7 +289,7 @@ namespace SuperCell
 			SignalName[iSignal]			= (double)TargetCompoundRow["MZ"];
 			Transition[iSignal]			= TargetCompoundRow.IsNull("Transition") ? null : (string)TargetCompoundRow["Transition"];
 
-			foreach(DataRow qualifier in PeakQualifierRows)
+			foreach(DataRow qualifier in TargetQualifierRows)
 			{
 				// Captured before the increment, so qualifierId is the zero-based QualifierID of
 				// this qualifier row.

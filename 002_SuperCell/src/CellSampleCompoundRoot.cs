@@ -47,29 +47,29 @@ namespace SuperCell
                     // A missing ISTD becomes -1, which matches no compound row, so IstdCompoundRow
                     // stays null.
                     IstdCompoundId = TargetCompoundRow.IsNull("ISTDCompoundID") ? (short)-1 : (short)TargetCompoundRow["ISTDCompoundID"];
-                    DataRow[] cs2 = SuperDataSet.superDataSet.TableTargetCompound.Select(
+                    DataRow[] istdCompoundRows = SuperDataSet.superDataSet.TableTargetCompound.Select(
                                       String.Format("BatchID={0} AND SampleID={1} AND CompoundID='{2}'", BatchId, SampleId, IstdCompoundId));
-                    if (cs2.Length == 1)
+                    if (istdCompoundRows.Length == 1)
                     {
-                        IstdCompoundRow = cs2[0];
+                        IstdCompoundRow = istdCompoundRows[0];
                         // The ISTD peak is always looked up at PeakID 0, not at the ISTD's primary
                         // hit.
                         short peakId = 0;
-                        DataRow[] hr2 =
+                        DataRow[] istdPeakRows =
                       SuperDataSet.superDataSet.TablePeak.Select(
                         String.Format("BatchID={0} AND SampleID={1} AND CompoundID={2} AND PeakID={3}",
                           BatchId, SampleId, IstdCompoundId, peakId));
-                        if (cs2.Length == 1 && hr2.Length != 0)
+                        if (istdCompoundRows.Length == 1 && istdPeakRows.Length != 0)
                         {
-                            IstdPeakRow = hr2[0];
+                            IstdPeakRow = istdPeakRows[0];
                         }
                     }
                     // A missing primary hit becomes -1, which leaves PeakRow null.
-                    short peakId2 = TargetCompoundRow.IsNull("PrimaryHitPeakID") ? (short)-1 : (short)TargetCompoundRow["PrimaryHitPeakID"];
+                    short primaryHitPeakId = TargetCompoundRow.IsNull("PrimaryHitPeakID") ? (short)-1 : (short)TargetCompoundRow["PrimaryHitPeakID"];
                     DataRow[] hr =
                       SuperDataSet.superDataSet.TablePeak.Select(
                         String.Format("BatchID={0} AND SampleID={1} AND CompoundID={2} AND PeakID={3}",
-                          BatchId, SampleId, CompoundId, peakId2));
+                          BatchId, SampleId, CompoundId, primaryHitPeakId));
                     // No peak is allowed and more than one is a data error. The order of the case
                     // labels does not matter.
                     switch (hr.Length)

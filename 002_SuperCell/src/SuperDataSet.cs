@@ -481,12 +481,12 @@ namespace SuperCell
             {
                 var result = tableTarget.Rows[i].IsNull("ResultCode") ? "" : (string)tableTarget.Rows[i]["ResultCode"];
                 var name = tableTarget.Rows[i].IsNull("CompoundName") ? "" : (string)tableTarget.Rows[i]["CompoundName"];
-                var newdf = result + "|" + name;
-                if (!d.ContainsKey(newdf))
+                var key = result + "|" + name;
+                if (!d.ContainsKey(key))
                 {
                     tableTarget.Rows.RemoveAt(i);
                 }
-                d.Remove(newdf);
+                d.Remove(key);
             }
 
             short superCompoundId = 0;

@@ -509,13 +509,13 @@ namespace SuperCell {
 				var worksheetTable = workbook.Worksheets.Add("Table");
 				int row = 0, col = 0, shift = 0;
 				for (int c = 0; c < this.ColumnsCount; c++) {
-					CellRoot cell2 = null;
+					CellRoot gridCell = null;
 					for (int k = 0; k < this.RowsCount; k++) {
-						cell2 = (CellRoot)this.GetCell(k, c);
+						gridCell = (CellRoot)this.GetCell(k, c);
 						// A spanned cell is returned for every position it covers, so only its
 						// top-left position is written; other positions would repeat the value and
 						// overlap merged regions.
-						if (cell2.Row.Index == k && cell2.Column.Index == c) {
+						if (gridCell.Row.Index == k && gridCell.Column.Index == c) {
     						row = k;
     						// The sheet gets extra columns that the grid does not have: each
     						// compound cell adds one (its result) and each result cell adds two
@@ -526,12 +526,12 @@ namespace SuperCell {
     						var worksheetCell = worksheetTable.Rows[row].Cells[col];
     						worksheetCell.CellFormat.RightBorderStyle = worksheetCell.CellFormat.TopBorderStyle = worksheetCell.CellFormat.LeftBorderStyle = worksheetCell.CellFormat.BottomBorderStyle = CellBorderLineStyle.Default;
     						worksheetCell.CellFormat.VerticalAlignment = Infragistics.Documents.Excel.VerticalCellAlignment.Center;
-    						if (cell2 is CellDataCompound) {
-    							var text = ((CellDataCompound)cell2).IstdShortName;
+    						if (gridCell is CellDataCompound) {
+    							var text = ((CellDataCompound)gridCell).IstdShortName;
     							if (string.IsNullOrEmpty(text)) {
-    								text = ((CellDataCompound)cell2).IstdCompoundName;
+    								text = ((CellDataCompound)gridCell).IstdCompoundName;
     							}
-    							var text2 = ((CellDataCompound)cell2).UserAnnotation;
+    							var text2 = ((CellDataCompound)gridCell).UserAnnotation;
     							if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(text2)) {
     								worksheetCell.Value = text + text2;
     							}
@@ -539,19 +539,19 @@ namespace SuperCell {
     								worksheetCell.Value = text + " / " + text2;
     							}
     						}
-    						else if (cell2 is CellHResult) {
+    						else if (gridCell is CellHResult) {
     							worksheetCell.Value = sampleNumber;
     						}
     						else {
-    							worksheetCell.Value = cell2.Value;
+    							worksheetCell.Value = gridCell.Value;
     						}
-    						if (cell2 is CellHDilution || cell2 is CellHSignal) {
+    						if (gridCell is CellHDilution || gridCell is CellHSignal) {
     							// Header cells in the dilution and signal rows are widened by one
     							// to cover the compound result column that was inserted beside
     							// them.
     							shift2 = 1;
     						}
-    						if (cell2 is CellHResult) {
+    						if (gridCell is CellHResult) {
     							// The result header widens by two to cover the result and result
     							// code columns added next to each result cell.
     							shift2 = 2;
@@ -559,10 +559,10 @@ namespace SuperCell {
     						// RowSpan and ColumnSpan are at least 1 for every placed cell, so this
     						// adds a merged region even for single cells; a 1x1 region covers just
     						// the one cell.
-    						if (cell2.RowSpan > 0 || cell2.ColumnSpan > 0 || shift2 > 0) {
-    							worksheetTable.MergedCellsRegions.Add(row, col, row + cell2.RowSpan - 1, col + cell2.ColumnSpan - 1 + shift2);
+    						if (gridCell.RowSpan > 0 || gridCell.ColumnSpan > 0 || shift2 > 0) {
+    							worksheetTable.MergedCellsRegions.Add(row, col, row + gridCell.RowSpan - 1, col + gridCell.ColumnSpan - 1 + shift2);
     						}
-    						if (cell2 is CellPeak cellD) {
+    						if (gridCell is CellPeak cellD) {
     							worksheetCell.CellFormat.FormatString = "0.0";
     							if (cellD.AutoDecided) {
     								worksheetCell.CellFormat.Fill = CellFill.CreateSolidFill(Color.LightBlue);
@@ -574,35 +574,35 @@ namespace SuperCell {
     								worksheetCell.CellFormat.Fill = CellFill.CreateSolidFill(Color.LightGreen);
     							}
     						}
-    						if (cell2 is CellResult || cell2 is CellCompound) {
+    						if (gridCell is CellResult || gridCell is CellCompound) {
     							// The compound result column inserted just to the right gets the
     							// same borders and the same row span as the compound.
     							var worksheetCell2 = worksheetTable.Rows[row].Cells[col + 1];
     							worksheetCell2.CellFormat.RightBorderStyle = worksheetCell2.CellFormat.TopBorderStyle = worksheetCell2.CellFormat.LeftBorderStyle = worksheetCell2.CellFormat.BottomBorderStyle = CellBorderLineStyle.Default;
     							worksheetCell2.CellFormat.VerticalAlignment = VerticalCellAlignment.Center;
     							worksheetCell2.CellFormat.FormatString = "0.0";
-    							if (cell2.RowSpan > 0 || cell2.ColumnSpan > 0) {
-    								worksheetTable.MergedCellsRegions.Add(row, col + 1, row + cell2.RowSpan - 1, col + 1 + cell2.ColumnSpan - 1);
+    							if (gridCell.RowSpan > 0 || gridCell.ColumnSpan > 0) {
+    								worksheetTable.MergedCellsRegions.Add(row, col + 1, row + gridCell.RowSpan - 1, col + 1 + gridCell.ColumnSpan - 1);
     							}
-    							if (cell2 is CellResult) {
+    							if (gridCell is CellResult) {
     								worksheetCell2.CellFormat.Alignment = Infragistics.Documents.Excel.HorizontalCellAlignment.Right;
     								// The result is written as text with its prefix, so the "0.0"
     								// format on the cell does not apply to it.
-    								worksheetCell2.Value = string.Format("{0}{1:0.0}", ((CellResult)cell2).ResultSmallerPrefix, (cell2 as CellResult).Result);
+    								worksheetCell2.Value = string.Format("{0}{1:0.0}", ((CellResult)gridCell).ResultSmallerPrefix, (gridCell as CellResult).Result);
     							}
-    							else if (cell2 is CellCompound) {
-    								worksheetCell2.Value = (cell2 as CellCompound).Result;
+    							else if (gridCell is CellCompound) {
+    								worksheetCell2.Value = (gridCell as CellCompound).Result;
     							}
     						}
-    						if (cell2 is CellResult) {
+    						if (gridCell is CellResult) {
     							var worksheetCell3 = worksheetTable.Rows[row].Cells[col + 2];
     							worksheetCell3.CellFormat.RightBorderStyle = worksheetCell3.CellFormat.TopBorderStyle = worksheetCell3.CellFormat.LeftBorderStyle = worksheetCell3.CellFormat.BottomBorderStyle = CellBorderLineStyle.Default;
     							worksheetCell3.CellFormat.VerticalAlignment = VerticalCellAlignment.Center;
     							worksheetCell3.CellFormat.FormatString = "0.0";
-    							if (cell2.RowSpan > 0 || cell2.ColumnSpan > 0) {
-    								worksheetTable.MergedCellsRegions.Add(row, col + 2, row + cell2.RowSpan - 1, col + 2 + cell2.ColumnSpan - 1);
+    							if (gridCell.RowSpan > 0 || gridCell.ColumnSpan > 0) {
+    								worksheetTable.MergedCellsRegions.Add(row, col + 2, row + gridCell.RowSpan - 1, col + 2 + gridCell.ColumnSpan - 1);
     							}
-    							var cellR = (CellResult)cell2;
+    							var cellR = (CellResult)gridCell;
     							worksheetCell3.CellFormat.Alignment = Infragistics.Documents.Excel.HorizontalCellAlignment.Left;
     							worksheetCell3.Value = cellR.ResultCode;
     						}
@@ -611,23 +611,23 @@ namespace SuperCell {
     				// The shift is checked against the last cell read from column c, after the
     				// row loop ends, so the whole column is shifted by one or two depending on
     				// that cell's type.
-    				if (cell2 is CellCompound) {
+    				if (gridCell is CellCompound) {
     					shift++;
     				}
-    				if (cell2 is CellResult) {
+    				if (gridCell is CellResult) {
     					shift += 2;
     				}
 				}
 
 				// Export actual compound amounts to Excel
-				var worksheet2 = workbook.Worksheets.Add("Summary");
+				var worksheetSummary = workbook.Worksheets.Add("Summary");
 				{
 					int nRow = 0, nCol = 0;
-					worksheet2.Rows[nRow].Cells[nCol++].Value = "Sample";
-					worksheet2.Rows[nRow].Cells[nCol++].Value = "Subst";
-					worksheet2.Rows[nRow].Cells[nCol++].Value = "Result";
-					worksheet2.Rows[nRow].Cells[nCol++].Value = "Mass";
-					worksheet2.Rows[nRow].Cells[nCol++].Value = "Comment";
+					worksheetSummary.Rows[nRow].Cells[nCol++].Value = "Sample";
+					worksheetSummary.Rows[nRow].Cells[nCol++].Value = "Subst";
+					worksheetSummary.Rows[nRow].Cells[nCol++].Value = "Result";
+					worksheetSummary.Rows[nRow].Cells[nCol++].Value = "Mass";
+					worksheetSummary.Rows[nRow].Cells[nCol++].Value = "Comment";
 					nRow++;
 					string sampleNumber2 = SuperDataSet.SuperSelection.GetSampleNumber();
 					for (int k = 0; k < this.RowsCount; k++) {
@@ -635,9 +635,9 @@ namespace SuperCell {
 						int iCol = 0;
 						var cellR = this.GetCell(k, iCol) as CellResult;
 						if (cellR != null && cellR.Row.Index == k) {
-							worksheet2.Rows[nRow].Cells[nCol++].Value = sampleNumber2;
-							worksheet2.Rows[nRow].Cells[nCol++].Value = cellR.ResultCode;
-							var cellm = worksheet2.Rows[nRow].Cells[nCol++];
+							worksheetSummary.Rows[nRow].Cells[nCol++].Value = sampleNumber2;
+							worksheetSummary.Rows[nRow].Cells[nCol++].Value = cellR.ResultCode;
+							var cellm = worksheetSummary.Rows[nRow].Cells[nCol++];
 							cellm.CellFormat.FormatString = "0.0";
 							cellm.CellFormat.Alignment = Infragistics.Documents.Excel.HorizontalCellAlignment.Right;
 
@@ -653,16 +653,16 @@ namespace SuperCell {
 									peakLabel += (string.IsNullOrWhiteSpace(peakLabel) ? "" : " ") + peak.DataCompoundCell.Transition[peak.Signal];
 								}
 							}
-							worksheet2.Rows[nRow].Cells[nCol++].Value = peakLabel;
-							worksheet2.Rows[nRow].Cells[nCol++].Value = cellR.Comment;
+							worksheetSummary.Rows[nRow].Cells[nCol++].Value = peakLabel;
+							worksheetSummary.Rows[nRow].Cells[nCol++].Value = cellR.Comment;
 							nRow++;
 						}
 					}
 				}
-				workbook.WindowOptions.SelectedWorksheet = worksheet2;
+				workbook.WindowOptions.SelectedWorksheet = worksheetSummary;
 
 				// Export calibration levels to Excel
-				var worksheet3 = workbook.Worksheets.Add("Calibration");
+				var worksheetCalibration = workbook.Worksheets.Add("Calibration");
 				{
 					int nRow = 0, nCol = 0;
 					WorksheetCell cell2 = null;
@@ -670,14 +670,14 @@ namespace SuperCell {
 
 					// Headers
 					nCol = 2;
-					cell2 = worksheet3.Rows[nRow].Cells[nCol++];
+					cell2 = worksheetCalibration.Rows[nRow].Cells[nCol++];
 					cell2.Value = "Level >>";
 					nCol = 0;
-					cell2 = worksheet3.Rows[nRow + 1].Cells[nCol++];
+					cell2 = worksheetCalibration.Rows[nRow + 1].Cells[nCol++];
 					cell2.Value = "Method";
-					cell2 = worksheet3.Rows[nRow + 1].Cells[nCol++];
+					cell2 = worksheetCalibration.Rows[nRow + 1].Cells[nCol++];
 					cell2.Value = "Compound";
-					cell2 = worksheet3.Rows[nRow + 1].Cells[nCol++];
+					cell2 = worksheetCalibration.Rows[nRow + 1].Cells[nCol++];
 					cell2.Value = "ISTD";
 					var batchRows = this.SuperDataSet.TableSuperBatch.Select("SampleNumber='" + sampleNumber2 + "'", "Separation,CompoundSet");
 					var separationCompounds = batchRows.GroupBy(superBatchRow => string.Join("|", superBatchRow["Separation"], superBatchRow["CompoundSet"]));
@@ -686,13 +686,13 @@ namespace SuperCell {
 					var levels = this.SuperDataSet.TableCalibration.Select("", "LevelName").Select(calibrationRow => (string)calibrationRow["LevelName"]).Distinct().OrderBy(c => c);
 					nCol = 3;
 					foreach (var level in levels) {
-						cell2 = worksheet3.Rows[nRow].Cells[nCol];
+						cell2 = worksheetCalibration.Rows[nRow].Cells[nCol];
 						cell2.Value = level;
-						cell2 = worksheet3.Rows[nRow + 1].Cells[nCol++];
+						cell2 = worksheetCalibration.Rows[nRow + 1].Cells[nCol++];
 						cell2.Value = "Conc";
-						cell2 = worksheet3.Rows[nRow + 1].Cells[nCol++];
+						cell2 = worksheetCalibration.Rows[nRow + 1].Cells[nCol++];
 						cell2.Value = "Ion";
-						cell2 = worksheet3.Rows[nRow + 1].Cells[nCol++];
+						cell2 = worksheetCalibration.Rows[nRow + 1].Cells[nCol++];
 						cell2.Value = "Area";
 					}
 					nRow += 2;
@@ -713,14 +713,14 @@ namespace SuperCell {
 						var targetCompoundRows = batchRow.GetChildRows("FK_Batch_TargetCompound").OrderBy(c => !c.IsNull("ISTDCompoundID")).ThenBy(c => (string)c["CompoundName"]);
 						foreach (var targetCompoundRow in targetCompoundRows) {
 							nCol = 0;
-							cell2 = worksheet3.Rows[nRow].Cells[nCol++];
+							cell2 = worksheetCalibration.Rows[nRow].Cells[nCol++];
 							cell2.Value = string.Format("{0}-{1}", aBatchRow["Separation"], aBatchRow["CompoundSet"]);
 							var compoundName = (string)targetCompoundRow["CompoundName"];
-							cell2 = worksheet3.Rows[nRow].Cells[nCol++];
+							cell2 = worksheetCalibration.Rows[nRow].Cells[nCol++];
 							cell2.Value = compoundName;
 							var compoundID = (Int16)targetCompoundRow["CompoundID"];
 
-							cell2 = worksheet3.Rows[nRow].Cells[nCol++];
+							cell2 = worksheetCalibration.Rows[nRow].Cells[nCol++];
 							if (!targetCompoundRow.IsNull("ISTDCompoundID")) {
 								var istdID = (Int16)targetCompoundRow["ISTDCompoundID"];
 								var istdCompoundRow = this.SuperDataSet.TableTargetCompound.Rows.Find(new object[] { batchID, sampleID, istdID });
@@ -738,11 +738,11 @@ namespace SuperCell {
 									nCol += 3;
 								}
 								else {
-									cell2 = worksheet3.Rows[nRow].Cells[nCol++];
+									cell2 = worksheetCalibration.Rows[nRow].Cells[nCol++];
 									cell2.Value = levelRow.IsNull("LevelConcentration") ? double.NaN : (double)levelRow["LevelConcentration"];
-									cell2 = worksheet3.Rows[nRow].Cells[nCol++];
+									cell2 = worksheetCalibration.Rows[nRow].Cells[nCol++];
 									cell2.Value = targetCompoundRow["MZ"];
-									cell2 = worksheet3.Rows[nRow].Cells[nCol++];
+									cell2 = worksheetCalibration.Rows[nRow].Cells[nCol++];
 									cell2.Value = levelRow.IsNull("LevelResponse") ? double.NaN : (double)levelRow["LevelResponse"];
 								}
 							}
@@ -752,7 +752,7 @@ namespace SuperCell {
 				}
 
 				// Export internal standard and compound ions to Excel
-				var worksheet4 = workbook.Worksheets.Add("Ions");
+				var worksheetIons = workbook.Worksheets.Add("Ions");
 				{
 					int nRow = 0, nCol = 0;
 					WorksheetCell cell2 = null;
@@ -760,24 +760,24 @@ namespace SuperCell {
 
 					// Headers
 					nCol = 0;
-					cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+					cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 					cell2.Value = "Sample";
-					cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+					cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 					cell2.Value = sampleNumber2;
 					nRow++;
 
 					nCol = 0;
-					cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+					cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 					cell2.Value = "Compound";
-					cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+					cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 					cell2.Value = "ISTD";
-					cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+					cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 					cell2.Value = "MZ";
-					cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+					cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 					cell2.Value = "Column";
-					cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+					cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 					cell2.Value = "SIM";
-					cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+					cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 					cell2.Value = "Area";
 					nRow++;
 					var batchRows = this.SuperDataSet.TableSuperBatch.Select("SampleNumber='" + sampleNumber2 + "'", "Separation,CompoundSet");
@@ -799,17 +799,17 @@ namespace SuperCell {
 							var peakRow = this.SuperDataSet.TablePeak.Rows.Find(new object[] { batchID, sampleID, targetCompoundID, signal });
 
 							nCol = 0;
-							cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+							cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 							cell2.Value = istdName;
-							cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+							cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 							cell2.Value = (double)((DataRow)targetCompoundRow)["IstdConcentration"];
-							cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+							cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 							cell2.Value = (double)((DataRow)targetCompoundRow)["MZ"];
-							cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+							cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 							cell2.Value = batchRow["Separation"];
-							cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+							cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 							cell2.Value = batchRow["CompoundSet"];
-							cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+							cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 							cell2.CellFormat.FormatString = "0";
 							if (peakRow != null) {
 								cell2.Value = (double)peakRow["TargetResponse"];
@@ -832,25 +832,25 @@ namespace SuperCell {
 					foreach (var cellCompound in cellCompounds) {
 						var autoDecided = cellCompound.AutoDecided;
 						nCol = 0;
-						cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+						cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 						cell2.Value = cellCompound.CompoundName;
-						cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+						cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 						if (autoDecided != null) {
 							cell2.Value = CellDataCompound.GetIstdShortName(autoDecided.DataCompoundCell.IstdCompoundName);
 						}
-						cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+						cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 						if (autoDecided?.TargetCompoundRow != null) {
 							cell2.Value = (double)autoDecided.TargetCompoundRow["MZ"];
 						}
-						cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+						cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 						if (autoDecided?.DataCompoundCell != null) {
 							cell2.Value = autoDecided.DataCompoundCell.SeparationText;
 						}
-						cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+						cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 						if (autoDecided?.DataCompoundCell != null) {
 							cell2.Value = autoDecided.DataCompoundCell.CompoundSetText;
 						}
-						cell2 = worksheet4.Rows[nRow].Cells[nCol++];
+						cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 						cell2.CellFormat.FormatString = "0";
 						if (autoDecided?.PeakRow != null) {
 							cell2.Value = (double)autoDecided.PeakRow["TargetResponse"];

@@ -125,31 +125,31 @@ namespace SuperCellMH
                     case "SUBSTITUTE_ISTD":
                         // Expects one argument "oldISTD,newISTD". A part that does not parse
                         // leaves its id at 0.
-                        string[] navArgs1 = args[1].Split(new Char[] { ',' });
-                        if (navArgs1.Length != 2)
+                        string[] istdArgs = args[1].Split(new Char[] { ',' });
+                        if (istdArgs.Length != 2)
                             break;
                         short oldistd;
-                        short.TryParse(navArgs1[0], out oldistd);
+                        short.TryParse(istdArgs[0], out oldistd);
                         short newistd;
-                        short.TryParse(navArgs1[1], out newistd);
+                        short.TryParse(istdArgs[1], out newistd);
 
                         try
                         {
                             // Every target compound row that uses the old ISTD gets the new one.
                             // The rows can span samples.
                             IDataRow[] allrows = _superCellMh.IuiState.BatchDataSet.TargetCompoundTable.Select(string.Format("ISTDCompoundID={0}", oldistd));
-                            short batchid1 = 0;
+                            short istdBatchId = 0;
                             foreach (IDataRow r in allrows)
                             {
-                                batchid1 = (short) r["BatchID"];
-                                new Agilent.MassSpectrometry.DataAnalysis.Quantitative.CmdSetTargetCompoundAttribute(_superCellMh.IuiState._AppCommandContext, batchid1,
+                                istdBatchId = (short) r["BatchID"];
+                                new Agilent.MassSpectrometry.DataAnalysis.Quantitative.CmdSetTargetCompoundAttribute(_superCellMh.IuiState._AppCommandContext, istdBatchId,
                                                                                                                 (short)r["SampleID"], (short)r["CompoundID"],
                                                                                                                 "ISTDCompoundID", newistd, true).Do();
                             }
 
                             // Quantitation runs once, for the batch id of the last matching row.
                             // If no row matched, it runs for batch id 0.
-                            new Agilent.MassSpectrometry.DataAnalysis.Quantitative.CmdQuantitate(_superCellMh.IuiState._AppCommandContext, batchid1).Do();
+                            new Agilent.MassSpectrometry.DataAnalysis.Quantitative.CmdQuantitate(_superCellMh.IuiState._AppCommandContext, istdBatchId).Do();
 
                             _superCellMh.SaveTimer.Start();  // use timer to call DDE path, fails to get command if doing it in this co-thread
                         }

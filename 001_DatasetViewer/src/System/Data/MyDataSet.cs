@@ -20,8 +20,8 @@ namespace System.Data
 			using (var package = Package.Open(filename, FileMode.Create))
 			{
 				var url = $@".\{name}";
-				var uri1 = PackUriHelper.CreatePartUri(new Uri($@"/{url}", UriKind.Relative));
-				var part = package.CreatePart(uri1, "application/octet-stream", CompressionOption.Fast);
+				var uri = PackUriHelper.CreatePartUri(new Uri($@"/{url}", UriKind.Relative));
+				var part = package.CreatePart(uri, "application/octet-stream", CompressionOption.Fast);
 				dataset.WriteBinary(part.GetStream());
 			}
 		}

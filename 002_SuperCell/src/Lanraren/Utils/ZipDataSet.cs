@@ -27,15 +27,15 @@ namespace Lanraren.Utils
         {
             using (var archive = ZipFile.Open(filename, ZipArchiveMode.Create))
             {
-                var entry1 = archive.CreateEntry("dataset.bin");
-                dataset.WriteBinary(entry1.Open());
+                var entry = archive.CreateEntry("dataset.bin");
+                dataset.WriteBinary(entry.Open());
             }
         }
         static private void WriteBinary(this DataSet dataset, Stream stream)
         {
             dataset.RemotingFormat = SerializationFormat.Binary;
-            var formatter1 = new BinaryFormatter();
-            formatter1.Serialize(stream, dataset);
+            var formatter = new BinaryFormatter();
+            formatter.Serialize(stream, dataset);
         }
     }
 }
