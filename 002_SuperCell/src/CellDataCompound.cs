@@ -441,7 +441,7 @@ namespace SuperCell
 					// The score is clamped to at least 1 so a NaN or negative value cannot wrap
 					// when cast to ushort.
 					if (Double.IsNaN(d) || d < 1)
-						QValue[i]	= (ushort)1;
+						QValue[i]	= 1;
 					else
 						QValue[i]	= (ushort)d;
 				}

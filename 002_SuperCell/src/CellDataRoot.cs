@@ -51,7 +51,7 @@ namespace SuperCell
 					break;
 			}
 
-			throw new Exception(string.Format("Should not occur"));
+			throw new Exception("Should not occur");
 		}
 	}
 }

@@ -16,9 +16,9 @@ namespace SuperCell
         {
             FocusEntered += (sender, e) =>
             {
-                // The casts require the sender to be a CellContext on a CellRoot cell in a grid
-                // hosted by MainForm. Anything else throws InvalidCastException.
-                MainForm form = (MainForm)((CellRoot)((CellContext)sender).Cell).Grid.FindForm();
+                // The casts require the sender to be a CellContext on a cell in a grid hosted by
+                // MainForm. Anything else throws InvalidCastException.
+                MainForm form = (MainForm)((CellContext)sender).Cell.Grid.FindForm();
                 form.SuperGrid.ContextMenuStrip = form.MenuStripIstd;
                 form.reviewToolStripMenuItem.DropDown = form.MenuStripIstd;
             };
@@ -27,7 +27,7 @@ namespace SuperCell
             {
                 if (e.Button == MouseButtons.Right)
                 {
-                    MainForm form = (MainForm)((CellRoot)((CellContext)sender).Cell).Grid.FindForm();
+                    MainForm form = (MainForm)((CellContext)sender).Cell.Grid.FindForm();
                     form.SuperGrid.ContextMenuStrip = form.MenuStripIstd;
                 }
             };

@@ -25,7 +25,7 @@ namespace SuperCell
         {
             // With no path, the file defaults to "<assembly name>.ini", resolved against the
             // current directory.
-            _path = new FileInfo(iniPath ?? _exe + ".ini").FullName.ToString(); // Must contain full path when passed to WritePrivateProfilesString().
+            _path = new FileInfo(iniPath ?? _exe + ".ini").FullName; // Must contain full path when passed to WritePrivateProfilesString().
         }
 
         public string Read(string key, string section = null)

@@ -570,14 +570,14 @@ namespace SuperCell
                 row["Count"] = targets.Length;
                 foreach (var t in targets)
                 {
-                    DataRow drTargetCompound = (DataRow)t;
+                    DataRow drTargetCompound = t;
                     short batchID = (short)drTargetCompound["BatchID"];
                     short sampleID = (short)drTargetCompound["SampleID"];
                     // Expects exactly one Batch row for each BatchID and SampleID pair. If there
                     // is none, indexing [0] throws.
                     DataRow drBatchTable = TableBatch.Select($"BatchID={batchID} AND SampleID={sampleID}")[0];
                     string dataFileName = (string)drBatchTable["DataFileName"];
-                    DataRow[] drSuperBatchTable = (DataRow[])TableSuperBatch.Select("DataFileName='" + dataFileName.Replace("'", "''") + "' AND SampleNumber IS NOT NULL");
+                    DataRow[] drSuperBatchTable = TableSuperBatch.Select("DataFileName='" + dataFileName.Replace("'", "''") + "' AND SampleNumber IS NOT NULL");
                     // Rows whose file name failed to parse have null fields and are left out.
                     foreach (DataRow drSuperBatch in drSuperBatchTable)
                     {
@@ -777,7 +777,7 @@ namespace SuperCell
         /// </summary>
         private short CopyBatchInfo(string relativePath, Agilent.MassSpectrometry.DataAnalysis.Quantitative.BatchDataSet batchDataSet, short batchId, DateTime lastModifiedOnFileSystem)
         {
-            int i = (Int16)TableSuperBatchInfo.Rows.Count;
+            int i = TableSuperBatchInfo.Rows.Count;
             if (batchId < 0)
             {
                 for (short j = 0; j < 9999; j++)
@@ -800,7 +800,7 @@ namespace SuperCell
             foreach (DictionaryEntry entry in batchDataSet.ExtendedProperties)
             {
                 string name = (string)entry.Key;
-                DataColumn column = (TableSuperBatchInfo.Columns.Contains(name)) ? TableSuperBatchInfo.Columns[(string)entry.Key] : TableSuperBatchInfo.Columns.Add(name, entry.Value?.GetType() ?? typeof(object));
+                DataColumn column = (TableSuperBatchInfo.Columns.Contains(name)) ? TableSuperBatchInfo.Columns[name] : TableSuperBatchInfo.Columns.Add(name, entry.Value?.GetType() ?? typeof(object));
                 row.SetField<object>(column, entry.Value);
             }
 

@@ -629,13 +629,12 @@ namespace SuperCell {
 					worksheetSummary.Rows[nRow].Cells[nCol++].Value = "Mass";
 					worksheetSummary.Rows[nRow].Cells[nCol++].Value = "Comment";
 					nRow++;
-					string sampleNumber2 = SuperDataSet.SuperSelection.GetSampleNumber();
 					for (int k = 0; k < this.RowsCount; k++) {
 						nCol = 0;
 						int iCol = 0;
 						var cellR = this.GetCell(k, iCol) as CellResult;
 						if (cellR != null && cellR.Row.Index == k) {
-							worksheetSummary.Rows[nRow].Cells[nCol++].Value = sampleNumber2;
+							worksheetSummary.Rows[nRow].Cells[nCol++].Value = sampleNumber;
 							worksheetSummary.Rows[nRow].Cells[nCol++].Value = cellR.ResultCode;
 							var cellm = worksheetSummary.Rows[nRow].Cells[nCol++];
 							cellm.CellFormat.FormatString = "0.0";
@@ -666,7 +665,6 @@ namespace SuperCell {
 				{
 					int nRow = 0, nCol = 0;
 					WorksheetCell cell2 = null;
-					string sampleNumber2 = SuperDataSet.SuperSelection.GetSampleNumber();
 
 					// Headers
 					nCol = 2;
@@ -679,7 +677,7 @@ namespace SuperCell {
 					cell2.Value = "Compound";
 					cell2 = worksheetCalibration.Rows[nRow + 1].Cells[nCol++];
 					cell2.Value = "ISTD";
-					var batchRows = this.SuperDataSet.TableSuperBatch.Select("SampleNumber='" + sampleNumber2 + "'", "Separation,CompoundSet");
+					var batchRows = this.SuperDataSet.TableSuperBatch.Select("SampleNumber='" + sampleNumber + "'", "Separation,CompoundSet");
 					var separationCompounds = batchRows.GroupBy(superBatchRow => string.Join("|", superBatchRow["Separation"], superBatchRow["CompoundSet"]));
 					// Level columns come from every level name in the calibration table, sorted by
 					// name, so every compound row uses the same column positions.
@@ -756,14 +754,13 @@ namespace SuperCell {
 				{
 					int nRow = 0, nCol = 0;
 					WorksheetCell cell2 = null;
-					string sampleNumber2 = SuperDataSet.SuperSelection.GetSampleNumber();
 
 					// Headers
 					nCol = 0;
 					cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 					cell2.Value = "Sample";
 					cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
-					cell2.Value = sampleNumber2;
+					cell2.Value = sampleNumber;
 					nRow++;
 
 					nCol = 0;
@@ -780,20 +777,20 @@ namespace SuperCell {
 					cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 					cell2.Value = "Area";
 					nRow++;
-					var batchRows = this.SuperDataSet.TableSuperBatch.Select("SampleNumber='" + sampleNumber2 + "'", "Separation,CompoundSet");
+					var batchRows = this.SuperDataSet.TableSuperBatch.Select("SampleNumber='" + sampleNumber + "'", "Separation,CompoundSet");
 					var istdRows = this.SuperDataSet.TableTargetCompound.Select("CompoundType='ISTD'", "CompoundName");
 					foreach (var istdName in istdRows.Select(compoundRow => (string)compoundRow["CompoundName"]).Distinct().OrderBy(c => c)) {
 						foreach (var batchRow in batchRows) {
 							var DataFileName = (string)batchRow["DataFileName"];
 							var batchRow2 = this.SuperDataSet.TableBatch.Rows.Cast<QuantitationDataSet.BatchRow>().FirstOrDefault(batch => batch.DataFileName == DataFileName);
-							var sampleID = (Int16?)(((DataRow)batchRow2)?["SampleID"] ?? -1);
-							var batchID = (Int16?)(((DataRow)batchRow2)?["BatchID"] ?? -1);
+							var sampleID = (Int16?)(batchRow2?["SampleID"] ?? -1);
+							var batchID = (Int16?)(batchRow2?["BatchID"] ?? -1);
 
 							var targetCompoundRow = this.SuperDataSet.TableTargetCompound.Rows.Cast<QuantitationDataSet.TargetCompoundRow>().FirstOrDefault(tc => tc.BatchID == batchID && tc.SampleID == sampleID && tc.CompoundName == istdName);
 							// An internal standard of another sample's batch has no row here.
 							if (targetCompoundRow == null)
 								continue;
-							var targetCompoundID = (Int16?)(((DataRow)targetCompoundRow)?["CompoundID"] ?? -1);
+							var targetCompoundID = (Int16?)(targetCompoundRow?["CompoundID"] ?? -1);
 							// Only signal 0 of each internal standard is looked up for the area.
 							var signal = (Int16)0;
 							var peakRow = this.SuperDataSet.TablePeak.Rows.Find(new object[] { batchID, sampleID, targetCompoundID, signal });
@@ -802,9 +799,9 @@ namespace SuperCell {
 							cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 							cell2.Value = istdName;
 							cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
-							cell2.Value = (double)((DataRow)targetCompoundRow)["IstdConcentration"];
+							cell2.Value = (double)targetCompoundRow["IstdConcentration"];
 							cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
-							cell2.Value = (double)((DataRow)targetCompoundRow)["MZ"];
+							cell2.Value = (double)targetCompoundRow["MZ"];
 							cell2 = worksheetIons.Rows[nRow].Cells[nCol++];
 							cell2.Value = batchRow["Separation"];
 							cell2 = worksheetIons.Rows[nRow].Cells[nCol++];

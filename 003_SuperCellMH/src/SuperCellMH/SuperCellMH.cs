@@ -53,7 +53,7 @@ namespace SuperCellMH
             protected override bool OnStartAdvise(NDde.Server.DdeConversation conversation, string item, int format)
             {
                 // Format 1 is CF_TEXT, so only text advise links are accepted.
-                return format == (int) 1;
+                return format == 1;
             }
 
             protected override void OnStopAdvise(NDde.Server.DdeConversation conversation, string item)
@@ -171,7 +171,7 @@ namespace SuperCellMH
 
             protected override NDde.Server.DdeServer.RequestResult OnRequest(NDde.Server.DdeConversation conversation, string item, int format)
             {
-                if (format == (int) 1)
+                if (format == 1)
                 {
                     // Reply is a null-terminated ASCII text with the current local time.
                     Byte[] requestResult = Encoding.ASCII.GetBytes("Time=" + DateTime.Now.ToString() + "\0");
@@ -185,7 +185,7 @@ namespace SuperCellMH
 
             protected override byte[] OnAdvise(string topic, string item, int format)
             {
-                if (format == (int) 1)
+                if (format == 1)
                 {
                     return Encoding.ASCII.GetBytes("Time=" + DateTime.Now.ToString() + "\0");
                 }
@@ -274,7 +274,7 @@ namespace SuperCellMH
             SaveTimer.Tick += delegate
             {
                 SaveTimer.Stop();
-                new Agilent.MassSpectrometry.DataAnalysis.Quantitative.CmdSaveBatchTable(IuiState._AppCommandContext, (short)0).Do();
+                new Agilent.MassSpectrometry.DataAnalysis.Quantitative.CmdSaveBatchTable(IuiState._AppCommandContext, 0).Do();
                 System.Windows.Forms.Application.DoEvents();
             };
 
@@ -388,9 +388,6 @@ namespace SuperCellMH
 
                 string quantPath = Path.Combine(IuiState.BatchDirectory, "QuantResults",
                     IuiState.BatchFileName);
-                string quantName =
-                    Path.GetFileNameWithoutExtension(Path.GetFileNameWithoutExtension(IuiState.BatchFileName));
-
                 // The service name carries the batch results path, so each open batch has its own
                 // DDE name. Diacritics are removed from the path before it is used in the name.
                 Service = "SuperCellMH " + SuperCell.MyUtils.RemoveDiacritic(quantPath);

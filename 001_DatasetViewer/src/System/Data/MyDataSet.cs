@@ -11,12 +11,11 @@ namespace System.Data
 		public static DataSet ReadBinary(Stream stream)
 		{
 			var formatter = new BinaryFormatter { Binder = new DataSetBinder() };
-			var ds = (DataSet)formatter.Deserialize(stream);
-			return ds;
+			return (DataSet)formatter.Deserialize(stream);
 		}
 		public static void WriteAsZip(this DataSet dataset, string filename)
 		{
-			var name = Path.GetFileName("dataset.bin");
+			var name = "dataset.bin";
 			using (var package = Package.Open(filename, FileMode.Create))
 			{
 				var url = $@".\{name}";
