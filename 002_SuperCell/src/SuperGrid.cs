@@ -190,7 +190,7 @@ namespace SuperCell {
 					nResultCodeStart = r;
 					lastResultCode = resultCode;
 				}
-				// 4) Separations 
+				// Separations
 				var separations = row["Separations"].ToString().Split(' ');
 				s++;
 				// Fill compound name
@@ -205,7 +205,7 @@ namespace SuperCell {
 					// Fill separation name
 					var cellSeparation = new CellSeparation(i, j);
 					this[r, s++] = cellSeparation;
-					// 5) Contents
+					// Contents
 					for (int k = 0; k < superDataSet.SuperCategory.Dilutions.Count; k++) {
 						// Dilution index k refers to the category's full dilution list, while only
 						// present dilutions get columns; the header loops below use the same test
