@@ -152,9 +152,9 @@ namespace SuperCell
         	}
         	
         	// Determine the detection limit
-        	var ans =  PeakCellList.Where(p => p.TargetCompoundRow!=null).Select(p => p.TargetCompoundRow).Distinct();
+        	var targetCompoundRows =  PeakCellList.Where(p => p.TargetCompoundRow!=null).Select(p => p.TargetCompoundRow).Distinct();
         	
-        	var lim = ans.Any() ? ans.Min(c => c.IsNull("LimitOfQuantitation") ? Double.NaN : (double)c["LimitOfQuantitation"]) : Double.NaN;
+        	var lim = targetCompoundRows.Any() ? targetCompoundRows.Min(c => c.IsNull("LimitOfQuantitation") ? Double.NaN : (double)c["LimitOfQuantitation"]) : Double.NaN;
         	
         	if (Double.IsNaN(lim))
         		lim = Settings1.Default.DetectionLimit;

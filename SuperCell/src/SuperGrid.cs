@@ -121,11 +121,11 @@ namespace SuperCell {
 			}
 
 			var sampleNumber = SuperDataSet.SuperSelection.GetSampleNumber();
-			var rf = superDataSet.TableSuperBatch.Select("SampleNumber='" + sampleNumber + "'");
+			var sampleBatchRows = superDataSet.TableSuperBatch.Select("SampleNumber='" + sampleNumber + "'");
 			// Only dilutions that really occur for this sample get a column block; each block has
 			// one ISTD column plus one column per signal.
 			var dilutions = new List<int>();
-			foreach (var dr in rf) {
+			foreach (var dr in sampleBatchRows) {
 				var dilution = (int)dr["Dilution"];
 				if (!dilutions.Contains(dilution)) {
 					dilutions.Add(dilution);
@@ -352,12 +352,12 @@ namespace SuperCell {
 					var methodsJoined = string.Join("','", methodRows.Select(r => ((InspectionMethodDataSet.MethodsRow)r).InspectionMethod).ToList());
 					// The result code is matched with LIKE, so a code contained in a longer code
 					// also matches; with several LIKE matches only the first row is exported.
-					var rfi = SuperDataSet.TableFromLims.Select("SampleNumber='" + sampleNumber + "' AND ResultCode LIKE '%" + cellResult.ResultCode + "%' AND InspMeth in ('" + methodsJoined + "')");
+					var limsRows = SuperDataSet.TableFromLims.Select("SampleNumber='" + sampleNumber + "' AND ResultCode LIKE '%" + cellResult.ResultCode + "%' AND InspMeth in ('" + methodsJoined + "')");
 					// Result codes without a matching row from the lab information system are left
 					// out of the export.
-					if (rfi.Length >= 1) {
-						var inspChar = (string)rfi[0]["InspChar"];
-						var inspMeth = (string)rfi[0]["InspMeth"];
+					if (limsRows.Length >= 1) {
+						var inspChar = (string)limsRows[0]["InspChar"];
+						var inspMeth = (string)limsRows[0]["InspMeth"];
 
 						DataRow row = dt.NewRow();
 						row["SAMPID"] = sampleNumber;
