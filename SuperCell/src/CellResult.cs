@@ -167,8 +167,7 @@ namespace SuperCell
 
                     if (peakN.SequenceEqual(PeakNumbers))
                     {
-                        var rs = new ResultSumSet(combination);
-                        resultList.Add(rs);
+                        resultList.Add(new ResultSumSet(combination));
                     }
                 }
             }
@@ -196,8 +195,7 @@ namespace SuperCell
         
         public string GetMethodCode()
         {
-        	var l = GetPrimaryPeak();
-        	return l?.DataCompoundCell.CompoundSetText;
+        	return GetPrimaryPeak()?.DataCompoundCell.CompoundSetText;
 		}
 
         public void CalculateResult()

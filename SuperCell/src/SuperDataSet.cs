@@ -98,13 +98,11 @@ namespace SuperCell
                 AddAuditTrail("SuperDataSet", "Upgraded to version: " + version);
             }
 
-            DataTable tscc = TableSuperCompound;
-            if (!tscc.Columns.Contains("OverruleConcentration"))
-                tscc.Columns.Add("OverruleConcentration", typeof(double));
+            if (!TableSuperCompound.Columns.Contains("OverruleConcentration"))
+                TableSuperCompound.Columns.Add("OverruleConcentration", typeof(double));
 
-            DataTable trest = TableResultAttributes;
-            if (!trest.Columns.Contains("OverruleConcentration"))
-                trest.Columns.Add("OverruleConcentration", typeof(double));
+            if (!TableResultAttributes.Columns.Contains("OverruleConcentration"))
+                TableResultAttributes.Columns.Add("OverruleConcentration", typeof(double));
 
 
             // By this point FromLims must exist, either created above or loaded from the file.
